@@ -1,7 +1,5 @@
 using UnityEngine;
 using Photon.Pun;
-using Sonigon;
-using ModdingUtils.GameModes;
 
 namespace AnimeCrossoverClash
 {

@@ -218,7 +218,7 @@ namespace AnimeCrossoverClash
         /// <summary>An fx, shown on everyone's screen.</summary>
         protected void SendFx(int fx, Vector2 dir, Vector2 at) => HeroNet.SendFx(player, Title, fx, dir, at);
 
-        protected void Volley(ProjectileKind kind, Vector2 dir, float spread, int count)
+        protected void Volley(ProjectileKind kind, Vector2 dir, float spread = 0f, int count = 1)
             => Volley(kind, dir, spread, count, Look.Glow);
 
         /// <summary>A volley in the given colour.</summary>
@@ -327,7 +327,7 @@ namespace AnimeCrossoverClash
         }
 
         /// <summary>A single heavy strike in an arc.</summary>
-        protected List<Player> Punch(Vector2 dir, float damage, float reach, float arc, float knockback)
+        protected List<Player> Punch(Vector2 dir, float damage, float reach, float arc = 80f, float knock = 0f, float? lift = null)
         {
             SendFx(FxPunch, dir, Vector2.zero);
             List<Player> hit = new List<Player>();
@@ -336,7 +336,8 @@ namespace AnimeCrossoverClash
             {
                 if (!InArc(dir, p, reach, arc)) continue;
                 Hit(p, dir, damage);
-                if (knockback > 0f) HeroNet.SendPush(p, dir * knockback + Vector2.up * knockback * 0.3f, 0.18f);
+                // Without a lift the push rises at 0.3 of the knock.
+                if (knock > 0f) HeroNet.SendPush(p, dir * knock + Vector2.up * (lift ?? knock * 0.3f), 0.18f);
                 hit.Add(p);
             }
             HitObjects(dir, damage, reach, arc);
@@ -446,8 +447,9 @@ namespace AnimeCrossoverClash
         protected void Impact(float shake, float flashAlpha = 0f, float zoom = 0f)
             => SpectacleNet.SendImpact(shake, Look.Glow, flashAlpha, zoom);
 
-        protected void Impact(float shake, Color flash, float flashAlpha, float zoom = 0f)
-            => SpectacleNet.SendImpact(shake, flash, flashAlpha, zoom);
+        /// <summary>A null flash colour means the hero's glow.</summary>
+        protected void Impact(float shake, Color? flash, float flashAlpha, float zoom = 0f)
+            => SpectacleNet.SendImpact(shake, flash ?? Look.Glow, flashAlpha, zoom);
 
         /// <summary>A domain around the hero.</summary>
         protected void Domain(DomainStyle style, float radius, float seconds)
@@ -1352,4 +1354,13 @@ namespace AnimeCrossoverClash
             public float life;
         }
     }
+
+    public enum HeroClass { Brawler, Swordsman, Shinobi, Caster }
+
+    public enum Weapon { None, Katana, BigBlade, Daggers }
+
+    /// <summary>
+    /// The kinds passed to Minions; Jinwoo summons Shadow and Knight.
+    /// </summary>
+    public enum MinionKind { Clone, Shadow, Knight, Crow }
 }

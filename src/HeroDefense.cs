@@ -147,7 +147,7 @@ namespace AnimeCrossoverClash
         protected void Kamehameha(float charge, float hold, float length, float width, float tick)
         {
             Shout("KA-ME-HA-ME...");
-            Ring(Pos, 2.5f, 0.4f, charge, clockwise: true);
+            Ring(Pos, 2.5f, 0.4f, charge, filled: true);
             Impact(4f, 0f, 0.92f);
             // The charge time drives both the ring and this delay, so the beam fires as the ring
             // finishes.
@@ -184,7 +184,7 @@ namespace AnimeCrossoverClash
                     Hit(target, Vector2.down, damage);
                     HeroNet.SendPush(target, Vector2.down * 50f, 0.25f);
                     Impact(10f, 0f, 0f);
-                    HeroNet.SendRing((Vector2)target.transform.position, WithAlpha(Look.Glow, 0.9f), 0.3f, 2.5f, 0.3f, clockwise: true);
+                    HeroNet.SendRing((Vector2)target.transform.position, WithAlpha(Look.Glow, 0.9f), 0.3f, 2.5f, 0.3f, filled: true);
                 });
             });
         }
@@ -264,7 +264,7 @@ namespace AnimeCrossoverClash
                     Vector2 d = (Vector2)target.transform.position - behind;
                     Hit(target, d, 9f);
                     HeroNet.SendPush(target, d.normalized * 6f + Vector2.up * 6f, 0.12f);
-                    HeroNet.SendRing((Vector2)target.transform.position, WithAlpha(Look.Glow, 0.9f), 0.3f, 1.4f, 0.2f, clockwise: true);
+                    HeroNet.SendRing((Vector2)target.transform.position, WithAlpha(Look.Glow, 0.9f), 0.3f, 1.4f, 0.2f, filled: true);
                 });
                 // 0.65 s is after the five hits 0.12 s apart, so the slam closes the flurry.
                 After(0.65f, delegate
@@ -474,7 +474,7 @@ namespace AnimeCrossoverClash
             Ultimate(delegate (Vector2 dir)
             {
                 Shout("FINAL...");
-                Ring(Pos, 4f, 0.5f, 0.9f, clockwise: true);
+                Ring(Pos, 4f, 0.5f, 0.9f, filled: true);
                 Impact(8f, 0f, 0.88f);
                 After(0.9f, delegate
                 {

@@ -139,7 +139,7 @@ namespace AnimeCrossoverClash
 
 		// Any ring or disc, decided on the spot rather than looked up by a number
 		// that every client has to keep the same.
-		public static void SendRing(Vector2 at, Color c, float from, float to, float life, bool filled)
+		public static void SendRing(Vector2 at, Color c, float from, float to, float life, bool filled = false)
 			=> NetworkingManager.RPC(typeof(HeroNet), nameof(RPCA_Ring), at.x, at.y, c.r, c.g, c.b, c.a, from, to, life, filled);
 
 		[UnboundRPC]

@@ -315,7 +315,7 @@ namespace AnimeCrossoverClash
             // A push over 10 adds lift at 40% of push; push 20 gives fromDir*20 + up*8. The
             // default push of 6 adds none.
             HeroNet.SendPush(p, fromDir * push + (push > 10f ? Vector2.up * push * 0.4f : Vector2.zero), 0.1f);
-            if (burnDps > 0f) Burn.Apply(owner, p, HeroStats.Damage(owner, burnDps, p));
+            if (burnDps > 0f) Burn.Apply(owner, p, HeroStats.Damage(owner, burnDps, p), 3f);
             if (stun > 0f) HeroNet.SendStun(p, stun);
             if (slow > 0f) HeroNet.SendSlow(p, slow);
         }
@@ -345,7 +345,7 @@ namespace AnimeCrossoverClash
                     // Splash deals 70% of the shot's damage.
                     HeroStats.Deal(owner, p, dir, damage * 0.7f);
                     HeroNet.SendPush(p, dir * push + Vector2.up * push * 0.4f, 0.15f);
-                    if (burnDps > 0f) Burn.Apply(owner, p, HeroStats.Damage(owner, burnDps, p));
+                    if (burnDps > 0f) Burn.Apply(owner, p, HeroStats.Damage(owner, burnDps, p), 3f);
                 }
             if (zone > 0f)
                 HeroNet.SendZone(owner, at, zone, 22f, 1.6f, ZoneEffect.Pull, false, tint);

@@ -5,12 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Photon.Pun;
 using UnboundLib;
-using ModdingUtils.Extensions;
 using ModdingUtils.Utils;
-using ModdingUtils.UI;
-using ModdingUtils.MonoBehaviours;
 using UnboundLib.Networking;
-using UnboundLib.Utils;
 using Random = UnityEngine.Random;
 
 namespace AnimeCrossoverClash

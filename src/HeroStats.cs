@@ -56,7 +56,7 @@ namespace AnimeCrossoverClash
 
         // Outgoing multiplier: Empowered x config x training x friendship x Rival card vs. last
         // attacker x the main hero's passive.
-        public static float DamageMult(Player p, Player target)
+        public static float DamageMult(Player p, Player target = null)
         {
             // E.g. three Training Arcs, a teammate near and Rival against the last attacker: 1.15
             // x 1.25 x 1.3, about 1.87, before Empowered, config and passive.
@@ -70,7 +70,7 @@ namespace AnimeCrossoverClash
 
         // Final damage amount for an outgoing hit on `target` by `owner`: scales with the gun's
         // damage (floored at 0.2) and with DamageMult.
-        public static float Damage(Player owner, float baseDamage, Player target)
+        public static float Damage(Player owner, float baseDamage, Player target = null)
         {
             var gun = owner.data.weaponHandler != null ? owner.data.weaponHandler.gun : null;
             // The 0.2 floor keeps a tiny gun damage from zeroing hero hits; a missing gun counts

@@ -1,8 +1,5 @@
 using UnityEngine;
 using Photon.Pun;
-using Sonigon;
-using ModdingUtils.GameModes;
-using ModdingUtils.MonoBehaviours;
 
 namespace AnimeCrossoverClash
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Photon.Pun;
-using Sonigon;
-using Sonigon.Internal;
-using ModdingUtils.GameModes;
 
 namespace AnimeCrossoverClash
 {
