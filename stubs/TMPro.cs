@@ -29,5 +29,6 @@ namespace TMPro
     public class TextMeshPro : TMP_Text { }
 
     /// <summary>Text on a canvas.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class TextMeshProUGUI : TMP_Text { }
 }

@@ -2,6 +2,7 @@
 // fill, and the canvas scaler.
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Image : Behaviour
     {
         public enum Type { Simple, Sliced, Tiled, Filled }

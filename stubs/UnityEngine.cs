@@ -187,7 +187,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         bool activeSelfValue = true;
-        public Transform transform { get; }
+        public Transform transform { get; private set; }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public GameObject gameObject => this;
@@ -228,6 +228,8 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            RequireComponent need = (RequireComponent)Attribute.GetCustomAttribute(type, typeof(RequireComponent));
+            if (need != null && need.m_Type0 == typeof(RectTransform) && !(transform is RectTransform)) UseRectTransform();
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             c.name = name;
@@ -236,12 +238,32 @@ namespace UnityEngine
             return c;
         }
 
+        /// <summary>UI components live on a RectTransform: the plain one is swapped for it in place.</summary>
+        void UseRectTransform()
+        {
+            Transform old = transform;
+            RectTransform rt = new RectTransform { localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale };
+            rt.gameObject = this;
+            rt.SetParent(old.parent, false);
+            old.SetParent(null, false);
+            foreach (Transform child in old.children.ToArray()) child.SetParent(rt, false);
+            components[components.IndexOf(old)] = rt;
+            transform = rt;
+        }
+
         public T GetComponent<T>() => transform.GetComponent<T>();
         public Component GetComponent(Type type) => transform.GetComponent(type);
         public T[] GetComponents<T>() => transform.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
     public class Component : Object
@@ -598,6 +620,7 @@ namespace UnityEngine
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
