@@ -51,6 +51,15 @@ namespace AnimeCrossoverClash
             CustomCard.BuildCard<ReincarnationCard>(c => reincarnation = c);
             CustomCard.BuildCard<FinalEpisodeCard>(c => finalEpisode = c);
 
+            // Each form names the title it grows from. Ultra Instinct follows Super Saiyan, not
+            // base Goku. Forms come first, so each hero card is built knowing its Limit Break row.
+            HeroRegistry.AddForm<SuperSaiyanGokuHero>(SuperSaiyanGokuHero.Data, GokuHero.Data.Title);
+            HeroRegistry.AddForm<UltraInstinctGokuHero>(UltraInstinctGokuHero.Data, SuperSaiyanGokuHero.Data.Title);
+            HeroRegistry.AddForm<KuramaNarutoHero>(KuramaNarutoHero.Data, NarutoHero.Data.Title);
+            HeroRegistry.AddForm<Gear5LuffyHero>(Gear5LuffyHero.Data, LuffyHero.Data.Title);
+            HeroRegistry.AddForm<BankaiIchigoHero>(BankaiIchigoHero.Data, IchigoHero.Data.Title);
+            HeroRegistry.AddForm<AdultGonHero>(AdultGonHero.Data, GonHero.Data.Title);
+
             // heroes + transformations
             HeroRegistry.Add<GokuCard, GokuHero>(GokuHero.Data);
             HeroRegistry.Add<VegetaCard, VegetaHero>(VegetaHero.Data);
@@ -80,14 +89,6 @@ namespace AnimeCrossoverClash
             HeroRegistry.Add<MustangCard, MustangHero>(MustangHero.Data);
             HeroRegistry.Add<JinwooCard, JinwooHero>(JinwooHero.Data);
 
-            // Each form names the title it grows from. Ultra Instinct follows Super Saiyan, not
-            // base Goku.
-            HeroRegistry.AddForm<SuperSaiyanGokuHero>(SuperSaiyanGokuHero.Data, GokuHero.Data.Title);
-            HeroRegistry.AddForm<UltraInstinctGokuHero>(UltraInstinctGokuHero.Data, SuperSaiyanGokuHero.Data.Title);
-            HeroRegistry.AddForm<KuramaNarutoHero>(KuramaNarutoHero.Data, NarutoHero.Data.Title);
-            HeroRegistry.AddForm<Gear5LuffyHero>(Gear5LuffyHero.Data, LuffyHero.Data.Title);
-            HeroRegistry.AddForm<BankaiIchigoHero>(BankaiIchigoHero.Data, IchigoHero.Data.Title);
-            HeroRegistry.AddForm<AdultGonHero>(AdultGonHero.Data, GonHero.Data.Title);
             // Runs again now that every hero and form has its entry, so the disabled set covers
             // all of them.
             HeroConfig.ApplyLocal();
