@@ -1,0 +1,70 @@
+using System.Linq;
+using Xunit;
+
+namespace AnimeCrossoverClash.Tests
+{
+    /// <summary>J4 to J34: each hero and form, reached as a player reaches it, lands a move on an
+    /// enemy in reach.</summary>
+    public class HeroTests : Play
+    {
+        /// <summary>Picks the first title's card, then climbs each further form with a Limit Break
+        /// card, a full gauge and the charge key held.</summary>
+        Hero Become(string path)
+        {
+            string[] titles = path.Split('>');
+            Run("player 0", "player 1 2 0.5", "pick 0 " + titles[0]);
+            foreach (string form in titles.Skip(1))
+            {
+                Run("pick 0 Limit Break", "wait 0.2");
+                Hero.Main(P(0)).Ult = Hero.UltMax;
+                Run("hold 0 F 1.3");
+                Assert.Equal(form, Hero.Main(P(0)).Title);
+            }
+            return Hero.Main(P(0));
+        }
+
+        [Theory]
+        // HeroDefense.cs
+        [InlineData("Goku", "Q")]
+        [InlineData("Goku>Super Saiyan Goku", "T")]
+        [InlineData("Goku>Super Saiyan Goku>Ultra Instinct Goku", "T")]
+        [InlineData("Vegeta", "T")]
+        [InlineData("Roy Mustang", "T")]
+        [InlineData("Rengoku", "T")]
+        // StarterCore.cs, Gear5LuffyHero.cs, KuramaNarutoHero.cs and the character files
+        [InlineData("Ichigo", "T")]
+        [InlineData("Ichigo>Bankai Ichigo", "T")]
+        [InlineData("Naruto", "T")]
+        [InlineData("Naruto>Kurama Mode Naruto", "E")]
+        [InlineData("Sasuke", "T")]
+        [InlineData("Itachi", "T")]
+        [InlineData("Luffy", "T")]
+        [InlineData("Luffy>Gear 5 Luffy", "T")]
+        [InlineData("Zoro", "T")]
+        [InlineData("Gojo", "T")]
+        [InlineData("Sukuna", "T")]
+        [InlineData("Yuji Itadori", "T")]
+        [InlineData("Tanjiro", "T")]
+        [InlineData("Zenitsu", "T")]
+        [InlineData("Deku", "T")]
+        [InlineData("Bakugo", "T")]
+        [InlineData("Todoroki", "T")]
+        [InlineData("Levi", "T")]
+        [InlineData("Eren", "T")]
+        [InlineData("Saitama", "T")]
+        [InlineData("Gon", "T")]
+        [InlineData("Gon>Adult Gon", "T")]
+        [InlineData("Killua", "T")]
+        [InlineData("Denji", "T")]
+        [InlineData("Sung Jinwoo", "T")]
+        public void Hero_move_lands_on_an_enemy_in_reach(string path, string key)
+        {
+            Hero h = Become(path);
+            h.Ki = h.MaxKi;
+            h.Ult = Hero.UltMax;
+            Run("move 0 0 0.5", "move 1 2 0.5", "press 0 " + key, "wait 4");
+            Assert.True(P(1).data.health < 100f, path + " " + key + " left the enemy at " + P(1).data.health);
+            NoErrors();
+        }
+    }
+}
