@@ -66,5 +66,59 @@ namespace AnimeCrossoverClash.Tests
             Assert.True(P(1).data.health < 100f, path + " " + key + " left the enemy at " + P(1).data.health);
             NoErrors();
         }
+
+        [Fact]
+        public void Passives_show_where_their_code_says()
+        {
+            // Vegeta's pride: +25% damage below half health.
+            Hero vegeta = Become("Vegeta");
+            float whole = HeroStats.DamageMult(P(0));
+            Run("hit 0 70");
+            Assert.Equal(whole * 1.25f, HeroStats.DamageMult(P(0)), 3);
+
+            // Eren regenerates 2 health a second once hurt.
+            Fresh();
+            Become("Eren");
+            Run("hit 0 50");
+            float hurt = P(0).data.health;
+            Run("wait 2.1");
+            Assert.Equal(hurt + 4f, P(0).data.health, 1);
+
+            // Gojo's Infinity: a block makes the next hit do nothing.
+            Fresh();
+            Become("Gojo");
+            Run("block 0");
+            Assert.Contains("player 0 health " + P(0).data.health, Run("wait 0.4", "hit 0 30 1"));
+
+            // Sasuke's block gives 15 ki on top of every hero's 15.
+            Fresh();
+            Hero sasuke = Become("Sasuke");
+            sasuke.Ki = 0f;
+            Run("block 0");
+            Assert.InRange(sasuke.Ki, 30f, 31f);
+
+            // Saitama's charge gives no ki (another hero's gives 40 a second).
+            Fresh();
+            Hero saitama = Become("Saitama");
+            float ki = saitama.Ki;
+            Run("hold 0 F 0.5");
+            Assert.InRange(saitama.Ki, ki, ki + 2f);
+
+            // Sung Jinwoo's kill: 50 ki and a shadow soldier.
+            Fresh();
+            Hero jinwoo = Become("Sung Jinwoo");
+            jinwoo.Ki = 0f;
+            Run("wait 0.6", "hit 1 200 0", "wait 0.6");
+            Assert.True(jinwoo.Ki >= 50f);
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Minion>());
+            NoErrors();
+        }
+
+        void Fresh()
+        {
+            foreach (Player p in PlayerManager.instance.players) UnityEngine.Object.DestroyImmediate(p.gameObject);
+            PlayerManager.instance.players.Clear();
+            Run("hook point-end", "wait 0.5");
+        }
     }
 }
