@@ -113,12 +113,5 @@ namespace AnimeCrossoverClash.Tests
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Minion>());
             NoErrors();
         }
-
-        void Fresh()
-        {
-            foreach (Player p in PlayerManager.instance.players) UnityEngine.Object.DestroyImmediate(p.gameObject);
-            PlayerManager.instance.players.Clear();
-            Run("hook point-end", "wait 0.5");
-        }
     }
 }

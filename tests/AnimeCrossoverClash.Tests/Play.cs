@@ -16,12 +16,21 @@ namespace AnimeCrossoverClash.Tests
 
         protected Play()
         {
+            Fresh();
+            Host.Errors.Clear();
+        }
+
+        /// <summary>Ends the point and takes every player away.</summary>
+        protected void Fresh()
+        {
             Host.Run("hook point-end");
             foreach (Player p in PlayerManager.instance.players) UnityEngine.Object.DestroyImmediate(p.gameObject);
             PlayerManager.instance.players.Clear();
             Host.Run("wait 0.5");
-            Host.Errors.Clear();
         }
+
+        /// <summary>The floating texts on show.</summary>
+        protected string[] Texts() => UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>().Select(t => t.text).ToArray();
 
         /// <summary>Runs the lines and gives back everything they printed.</summary>
         protected List<string> Run(params string[] lines) => lines.SelectMany(l => Host.Run(l)).ToList();
