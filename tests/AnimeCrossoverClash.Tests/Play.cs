@@ -20,10 +20,11 @@ namespace AnimeCrossoverClash.Tests
             Host.Errors.Clear();
         }
 
-        /// <summary>Ends the point and takes every player away.</summary>
+        /// <summary>Ends the point, takes every player away and starts a new game.</summary>
         protected void Fresh()
         {
             Host.Run("hook point-end");
+            Host.Run("hook game-start");
             foreach (Player p in PlayerManager.instance.players) UnityEngine.Object.DestroyImmediate(p.gameObject);
             PlayerManager.instance.players.Clear();
             Host.Run("wait 0.5");
