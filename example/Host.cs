@@ -37,6 +37,7 @@ namespace Example
         /// <summary>What the plug-in's BepInEx logger printed (already on the console).</summary>
         public readonly List<string> PluginLog = new List<string>();
         readonly PlayerManager manager;
+        int soundsSeen;
 
         /// <summary>Loads the plug-in once per process, as BepInEx does, and sets the stage.</summary>
         public static Host Boot()
@@ -251,6 +252,14 @@ namespace Example
             Output.Add("effects: " + (effects.Length > 0 ? string.Join(", ", effects) : "none"));
             var texts = UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>().Select(t => "\"" + t.text + "\"").ToArray();
             if (texts.Length > 0) Output.Add("texts: " + string.Join(", ", texts));
+            foreach (HeroHud hud in UnityEngine.Object.FindObjectsOfType<HeroHud>())
+            {
+                string[] hudTexts = hud.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).Where(t => t.Length > 0).ToArray();
+                if (hudTexts.Length > 0) Output.Add("hud: " + string.Join(" | ", hudTexts));
+            }
+            var sounds = AudioSource.Played.Skip(soundsSeen).Select(s => s.clip).ToArray();
+            soundsSeen = AudioSource.Played.Count;
+            if (sounds.Length > 0) Output.Add("sounds since last status: " + string.Join(", ", sounds));
         }
 
         static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);

@@ -100,7 +100,14 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        public string name { get; set; }
+        string nameValue;
+
+        /// <summary>A component's name is its GameObject's.</summary>
+        public string name
+        {
+            get => this is Component c && c.gameObject != null ? c.gameObject.nameValue : nameValue;
+            set { if (this is Component c && c.gameObject != null) c.gameObject.nameValue = value; else nameValue = value; }
+        }
 
         public static implicit operator bool(Object o) => !IsNull(o);
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -232,7 +239,6 @@ namespace UnityEngine
             if (need != null && need.m_Type0 == typeof(RectTransform) && !(transform is RectTransform)) UseRectTransform();
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (c is MonoBehaviour mb && activeInHierarchy) mb.DoAwake();
             return c;
