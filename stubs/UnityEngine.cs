@@ -1019,10 +1019,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(12345);
-
-        /// <summary>Makes the sequence repeat from a seed.</summary>
-        public static void InitState(int seed) => rng = new System.Random(seed);
+        /// <summary>Seeded, so a session plays the same way each time.</summary>
+        static readonly System.Random rng = new System.Random(12345);
 
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
