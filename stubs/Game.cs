@@ -124,7 +124,7 @@ public class StunHandler : MonoBehaviour
 
 public class BlockTrigger : MonoBehaviour
 {
-    public enum BlockTriggerType { Default, Echo, Empower, ShieldCharge }
+    public enum BlockTriggerType { Default }
 }
 
 /// <summary>A block guards for a short window, then waits out its cooldown (times cdMultiplier).</summary>
@@ -296,7 +296,7 @@ public class CardInfo : MonoBehaviour
 [Serializable]
 public class CardInfoStat
 {
-    public enum SimpleAmount { notAssigned, aLittleBitOf, Some, aLotOf }
+    public enum SimpleAmount { notAssigned }
     public bool positive;
     public string stat;
     public string amount;
@@ -305,7 +305,7 @@ public class CardInfoStat
 
 public class CardThemeColor
 {
-    public enum CardThemeColorType { DestructiveRed, FirepowerYellow, DefensiveBlue, TechWhite, EvilPurple, PoisonGreen, NatureBrown, ColdBlue, MagicPink, Evil, DarkRogue, ColdAsIce }
+    public enum CardThemeColorType { DestructiveRed, FirepowerYellow, TechWhite, EvilPurple, NatureBrown, ColdBlue, MagicPink, Evil, DarkRogue, ColdAsIce }
 }
 
 /// <summary>On a card: the card's stat multipliers live on its Gun, CharacterStatModifiers and Block.</summary>

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace InControl
 {
-    public enum InputControlType { DPadUp, DPadDown, DPadLeft, DPadRight, Action1, Action2, Action3, Action4, RightStickButton, Back, Select, Start }
+    public enum InputControlType { DPadUp, DPadDown, DPadLeft, DPadRight, Action4, RightStickButton, Back, Select }
 
     public class InputControl
     {

@@ -8,7 +8,7 @@ namespace ModdingUtils.Utils
 {
     public class Cards
     {
-        public enum SelectionType { All, Oldest, Newest, Random }
+        public enum SelectionType { All }
 
         public static readonly Cards instance = new Cards();
         readonly List<Func<Player, CardInfo, bool>> validation = new List<Func<Player, CardInfo, bool>>();

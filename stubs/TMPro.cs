@@ -4,9 +4,9 @@ using UnityEngine;
 
 namespace TMPro
 {
-    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4 }
-    public enum TextAlignmentOptions { Left, Center, Right, BottomLeft, Bottom, BottomRight, TopLeft, Top, TopRight }
-    public enum TextOverflowModes { Overflow, Ellipsis, Truncate }
+    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2 }
+    public enum TextAlignmentOptions { Left, Center, Right, BottomLeft }
+    public enum TextOverflowModes { Overflow, Ellipsis }
 
     public class TMP_Text : Behaviour
     {

@@ -5,8 +5,8 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Image : Behaviour
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum Type { Simple, Filled }
+        public enum FillMethod { Horizontal }
         public enum OriginHorizontal { Left, Right }
 
         public Sprite sprite { get; set; }
@@ -21,7 +21,7 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
         public ScaleMode uiScaleMode { get; set; }
         public Vector2 referenceResolution { get; set; }
         public float matchWidthOrHeight { get; set; }

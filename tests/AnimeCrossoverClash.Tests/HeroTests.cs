@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace AnimeCrossoverClash.Tests
@@ -7,22 +6,6 @@ namespace AnimeCrossoverClash.Tests
     /// enemy in reach.</summary>
     public class HeroTests : Play
     {
-        /// <summary>Picks the first title's card, then climbs each further form with a Limit Break
-        /// card, a full gauge and the charge key held.</summary>
-        Hero Become(string path)
-        {
-            string[] titles = path.Split('>');
-            Run("player 0", "player 1 2 0.5", "pick 0 " + titles[0]);
-            foreach (string form in titles.Skip(1))
-            {
-                Run("pick 0 Limit Break", "wait 0.2");
-                Hero.Main(P(0)).Ult = Hero.UltMax;
-                Run("hold 0 F 1.3");
-                Assert.Equal(form, Hero.Main(P(0)).Title);
-            }
-            return Hero.Main(P(0));
-        }
-
         [Theory]
         // HeroDefense.cs
         [InlineData("Goku", "Q")]

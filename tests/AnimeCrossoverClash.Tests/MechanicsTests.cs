@@ -7,21 +7,6 @@ namespace AnimeCrossoverClash.Tests
     /// <summary>J35 to J42: what every hero shares.</summary>
     public class MechanicsTests : Play
     {
-        Hero Pick(string title, float enemyX = 2f)
-        {
-            Run("player 0", "player 1 " + enemyX + " 0.5", "pick 0 " + title, "wait 0.5");
-            return Hero.Main(P(0));
-        }
-
-        /// <summary>Fires once and gives the enemy's loss, the enemy put back in reach.</summary>
-        float Fire()
-        {
-            Run("move 1 2 0.5");
-            float before = P(1).data.health;
-            Run("fire 0", "wait 0.3");
-            return before - P(1).data.health;
-        }
-
         [Fact]
         public void J35_Basic_combo_is_a_three_step_chain_shaped_by_the_gun()
         {
@@ -118,12 +103,7 @@ namespace AnimeCrossoverClash.Tests
         [Fact]
         public void J39_Limit_Break_transforms_for_the_form_time_then_reverts()
         {
-            Hero goku = Pick("Goku");
-            Run("pick 0 Limit Break", "wait 0.2");
-            goku.Ult = Hero.UltMax;
-            Run("hold 0 F 1.3");
-            Hero ssj = Hero.Main(P(0));
-            Assert.Equal("Super Saiyan Goku", ssj.Title);
+            Hero ssj = Become("Goku>Super Saiyan Goku");
             Assert.InRange(ssj.FormLeft, 18f, 20f);
             Assert.NotNull(P(0).GetComponent<Empowered>());
             Assert.NotNull(P(0).GetComponent<Flight>());

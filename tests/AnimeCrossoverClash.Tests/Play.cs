@@ -30,6 +30,38 @@ namespace AnimeCrossoverClash.Tests
             Host.Run("wait 0.5");
         }
 
+        /// <summary>Player 0 picks the hero card, with an enemy (player 1) standing at x.</summary>
+        protected Hero Pick(string title, float enemyX = 2f)
+        {
+            Run("player 0", "player 1 " + enemyX + " 0.5", "pick 0 " + title, "wait 0.5");
+            return Hero.Main(P(0));
+        }
+
+        /// <summary>Picks the first title's card, then climbs each further form with a Limit Break
+        /// card, a full gauge and the charge key held.</summary>
+        protected Hero Become(string path)
+        {
+            string[] titles = path.Split('>');
+            Pick(titles[0]);
+            foreach (string form in titles.Skip(1))
+            {
+                Run("pick 0 Limit Break", "wait 0.2");
+                Hero.Main(P(0)).Ult = Hero.UltMax;
+                Run("hold 0 F 1.3");
+                Assert.Equal(form, Hero.Main(P(0)).Title);
+            }
+            return Hero.Main(P(0));
+        }
+
+        /// <summary>Fires the basic attack at the enemy put back at x and gives its loss.</summary>
+        protected float Fire(float x = 2f)
+        {
+            Run("move 1 " + x + " 0.5");
+            float before = P(1).data.health;
+            Run("fire 0", "wait 0.3");
+            return before - P(1).data.health;
+        }
+
         /// <summary>The floating texts on show.</summary>
         protected string[] Texts() => UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>().Select(t => t.text).ToArray();
 

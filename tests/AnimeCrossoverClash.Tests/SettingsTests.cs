@@ -13,12 +13,6 @@ namespace AnimeCrossoverClash.Tests
     {
         static readonly string Cfg = Path.Combine("BepInEx", "config", Plugin.ModId + ".cfg");
 
-        Hero Pick(string title)
-        {
-            Run("player 0", "player 1 2 0.5", "pick 0 " + title, "wait 0.5");
-            return Hero.Main(P(0));
-        }
-
         static string Edit(string text, string key, string value)
             => string.Join("\n", text.Split('\n').Select(l => l.StartsWith(key + " = ") ? key + " = " + value : l));
 
@@ -83,11 +77,7 @@ namespace AnimeCrossoverClash.Tests
         [Fact]
         public void J59_Point_end_reverts_forms_and_clears_effects()
         {
-            Hero goku = Pick("Goku");
-            Run("pick 0 Limit Break", "wait 0.2");
-            goku.Ult = Hero.UltMax;
-            Run("hold 0 F 1.3");
-            Assert.Equal("Super Saiyan Goku", Hero.Main(P(0)).Title);
+            Become("Goku>Super Saiyan Goku");
             Hero.Main(P(0)).Ki = 200f;
             Run("press 0 Q", "wait 0.6");
             Assert.NotEmpty(Object.FindObjectsOfType<ChannelBeam>());

@@ -9,21 +9,6 @@ namespace AnimeCrossoverClash.Tests
     {
         bool Offered(int p, string title) => Host.Offers(P(p)).Any(c => c.cardName == title);
 
-        Hero Pick(string title)
-        {
-            Run("player 0", "player 1 2 0.5", "pick 0 " + title, "wait 0.5");
-            return Hero.Main(P(0));
-        }
-
-        /// <summary>Fires the basic attack at the enemy put at x and gives its loss.</summary>
-        float Fire(float x = 2f)
-        {
-            Run("move 1 " + x + " 0.5");
-            float before = P(1).data.health;
-            Run("fire 0", "wait 0.4");
-            return before - P(1).data.health;
-        }
-
         [Fact]
         public void J43_Isekai_Truck_gives_a_hero_less_player_a_random_hero()
         {
