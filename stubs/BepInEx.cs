@@ -153,6 +153,10 @@ namespace BepInEx.Configuration
             StringBuilder sb = new StringBuilder();
             List<string> sections = new List<string>();
             foreach (ConfigEntryBase e in entries) if (!sections.Contains(e.Section)) sections.Add(e.Section);
+            // Values read from disk whose entry is not bound yet are written back as they were.
+            List<string> unbound = new List<string>(onDisk.Keys);
+            foreach (ConfigEntryBase e in entries) unbound.Remove(e.Section + "/" + e.Key);
+            foreach (string k in unbound) if (!sections.Contains(k.Substring(0, k.IndexOf('/')))) sections.Add(k.Substring(0, k.IndexOf('/')));
             sections.Sort(StringComparer.Ordinal);
             foreach (string section in sections)
             {
@@ -165,6 +169,8 @@ namespace BepInEx.Configuration
                     sb.Append("# Default value: ").Append(Format(e.DefaultValue)).Append('\n');
                     sb.Append(e.Key).Append(" = ").Append(Format(e.BoxedValue)).Append('\n');
                 }
+                foreach (string k in unbound)
+                    if (k.StartsWith(section + "/")) sb.Append('\n').Append(k.Substring(section.Length + 1)).Append(" = ").Append(onDisk[k]).Append('\n');
                 sb.Append('\n');
             }
             Directory.CreateDirectory(Path.GetDirectoryName(ConfigFilePath));

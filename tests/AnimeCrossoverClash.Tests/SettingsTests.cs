@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Photon.Pun;
@@ -45,6 +46,24 @@ namespace AnimeCrossoverClash.Tests
                 Run("hook game-start");
             }
             NoErrors();
+
+            // A file written before the plug-in starts: the host run as a program in its own folder.
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, Cfg)));
+                File.WriteAllText(Path.Combine(dir, Cfg), "[Heroes]\nGoku = false\n");
+                Process host = Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(Example.Host).Assembly.Location + "\"")
+                    { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true });
+                host.StandardInput.Write("player 0\noffers 0\n");
+                host.StandardInput.Close();
+                string offers = host.StandardOutput.ReadToEnd().Split('\n').Single(l => l.StartsWith("offers to player 0: "));
+                host.WaitForExit();
+                Assert.Contains("Vegeta", offers.Substring(20).Split(", "));
+                Assert.DoesNotContain("Goku", offers.Substring(20).Split(", "));
+                Assert.Contains("Goku = false", File.ReadAllText(Path.Combine(dir, Cfg)));
+            }
+            finally { Directory.Delete(dir, true); }
         }
 
         [Fact]
