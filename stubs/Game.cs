@@ -1,6 +1,6 @@
 // Stand-in for ROUNDS' own classes (global namespace), written from the plug-in's calls: players with
 // health, death, stun, slow, blocking, movement from PlayerVelocity's private velocity, aim, a gun that
-// fires a straight shot, teams, the player list, and the card data the mod cards fill in. Members the
+// fires shots that fly, teams, the player list, and the card data the mod cards fill in. Members the
 // plug-in reaches by name (HealthHandler.DoDamage, WeaponHandler.Attack and its private data,
 // CharacterData.groundMask, PlayerVelocity.velocity, PlayerCollision.mask,
 // CharacterStatModifiers.ConfigureMassAndSize) carry those names.
@@ -225,20 +225,42 @@ public class RayCastTrail : MonoBehaviour
     public LayerMask mask;
 }
 
+/// <summary>A shot in flight: who fired it and what it deals.</summary>
 public class ProjectileHit : MonoBehaviour
 {
     public Player ownPlayer;
+    internal float damage;
 }
 
+/// <summary>Carries a shot along its velocity each frame. The first body or wall it crosses takes
+/// the hit and the shot is gone; so is a shot past the gun's range. Disabled, the shot stops.</summary>
 public class MoveTransform : MonoBehaviour
 {
     public Vector3 velocity;
+    float travelled;
+
+    void Update()
+    {
+        ProjectileHit shot = GetComponent<ProjectileHit>();
+        Vector2 from = transform.position, to = from + (Vector2)(velocity * Time.deltaTime);
+        foreach (RaycastHit2D hit in Physics2D.LinecastAll(from, to))
+        {
+            if (hit.collider.isTrigger || hit.collider.GetComponentInParent<Player>() == shot.ownPlayer) continue;
+            Damagable d = hit.collider.GetComponentInParent<Damagable>();
+            if (d != null) d.CallTakeDamage(((Vector2)velocity).normalized * shot.damage, hit.point, gameObject, shot.ownPlayer);
+            Destroy(gameObject);
+            return;
+        }
+        transform.position = to;
+        travelled += Vector2.Distance(from, to);
+        if (travelled > Gun.Range) Destroy(gameObject);
+    }
 }
 
 /// <summary>A gun's stats. damage, attackSpeed and the rest are multipliers cards scale.</summary>
 public class Gun : MonoBehaviour
 {
-    public const float BulletDamage = 55f, Range = 40f;
+    public const float BulletDamage = 55f, BulletSpeed = 60f, Range = 40f;
     public float damage = 1f;
     public float attackSpeed = 0.3f;
     public float attackSpeedMultiplier = 1f;
@@ -255,7 +277,7 @@ public class GunAmmo : MonoBehaviour
     public int maxAmmo = 3;
 }
 
-/// <summary>Fires the gun: a straight shot along the aim that hits the first body or wall.</summary>
+/// <summary>Fires the gun: a shot that flies straight along the aim.</summary>
 public class WeaponHandler : MonoBehaviour
 {
     public Gun gun;
@@ -270,14 +292,12 @@ public class WeaponHandler : MonoBehaviour
         if (data.dead || Time.time - lastShot < gun.attackSpeed * gun.attackSpeedMultiplier) return;
         lastShot = Time.time;
         Vector2 dir = ((Vector2)data.aimDirection).normalized;
-        Vector2 from = (Vector2)transform.position + dir * 0.8f;
-        foreach (RaycastHit2D hit in Physics2D.RaycastAll(from, dir, Gun.Range))
-        {
-            if (hit.collider.isTrigger || hit.collider.GetComponentInParent<Player>() == data.player) continue;
-            Damagable d = hit.collider.GetComponentInParent<Damagable>();
-            if (d != null) d.CallTakeDamage(dir * Gun.BulletDamage * gun.damage, hit.point, gameObject, data.player);
-            break;
-        }
+        GameObject bullet = new GameObject("Bullet");
+        bullet.transform.position = (Vector2)transform.position + dir * 0.8f;
+        ProjectileHit shot = bullet.AddComponent<ProjectileHit>();
+        shot.ownPlayer = data.player;
+        shot.damage = Gun.BulletDamage * gun.damage;
+        bullet.AddComponent<MoveTransform>().velocity = dir * Gun.BulletSpeed * gun.projectileSpeed;
     }
 }
 

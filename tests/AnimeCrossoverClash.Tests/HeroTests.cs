@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 namespace AnimeCrossoverClash.Tests
@@ -67,11 +68,29 @@ namespace AnimeCrossoverClash.Tests
             Run("wait 2.1");
             Assert.Equal(hurt + 4f, P(0).data.health, 1);
 
-            // Gojo's Infinity: a block makes the next hit do nothing.
+            // Gojo's Infinity: a block erases a shot on its way and makes the next hit do nothing.
             Fresh();
             Become("Gojo");
-            Run("block 0");
+            Run("move 1 6 0.5", "aim 1 -1 0", "fire 1", "block 0");
+            Assert.Equal(9999f, Object.FindObjectOfType<ProjectileHit>().transform.position.x);
             Assert.Contains("player 0 health " + P(0).data.health, Run("wait 0.4", "hit 0 30 1"));
+
+            // Ultra Instinct steps aside from a shot.
+            Fresh();
+            Become("Goku>Super Saiyan Goku>Ultra Instinct Goku");
+            Run("move 1 6 0.5", "aim 1 -1 0", "fire 1", "wait 0.1");
+            Assert.Contains("...", Texts());
+            Run("wait 0.5");
+            Assert.Equal(P(0).data.maxHealth, P(0).data.health);
+
+            // Itachi's Susanoo grabs a shot and sends a volley back at the shooter.
+            Fresh();
+            Hero itachi = Become("Itachi");
+            itachi.Ult = Hero.UltMax;
+            P(1).data.weaponHandler.gun.projectileSpeed = 0.1f;
+            Run("move 1 -10 0.5", "press 0 T", "fire 1", "wait 3");
+            Assert.Equal(P(0).data.maxHealth, P(0).data.health);
+            Assert.True(P(1).data.health < 100f);
 
             // Sasuke's block gives 15 ki on top of every hero's 15.
             Fresh();
