@@ -164,7 +164,7 @@ public class CharacterStatModifiers : MonoBehaviour
 
     private void ConfigureMassAndSize()
     {
-        transform.localScale = Vector3.one * 1.2f * Mathf.Pow(sizeMultiplier, 0.2f);
+        transform.localScale = Vector3.one * Mathf.Pow(sizeMultiplier, 0.2f);
     }
 }
 
@@ -192,14 +192,23 @@ public class PlayerVelocity : MonoBehaviour
         velocity.y -= (g != null ? g.gravityForce : 0f) * dt;
         Vector3 from = transform.position;
         Vector3 to = from + (Vector3)(velocity * dt);
-        // Land on the first solid thing below the feet.
+        PlayerCollision pc = GetComponent<PlayerCollision>();
+        int mask = pc != null ? pc.Mask : Physics2D.AllLayers;
+        // A solid thing met from the side stops the sideways move.
+        foreach (RaycastHit2D hit in Physics2D.LinecastAll(from, new Vector2(to.x, from.y), mask))
+        {
+            if (hit.collider.isTrigger || hit.collider.GetComponentInParent<Player>() != null || hit.normal.x == 0f) continue;
+            to.x = from.x;
+            velocity.x = 0f;
+            break;
+        }
+        // Land on the first solid thing whose top is under the feet.
         if (velocity.y <= 0f)
         {
-            PlayerCollision pc = GetComponent<PlayerCollision>();
             float half = transform.lossyScale.y * 0.5f;
-            foreach (RaycastHit2D hit in Physics2D.LinecastAll(from, (Vector2)to + Vector2.down * half, pc != null ? pc.Mask : Physics2D.AllLayers))
+            foreach (RaycastHit2D hit in Physics2D.LinecastAll(from, (Vector2)to + Vector2.down * half, mask))
             {
-                if (hit.collider.isTrigger || hit.collider.GetComponentInParent<Player>() != null) continue;
+                if (hit.collider.isTrigger || hit.collider.GetComponentInParent<Player>() != null || hit.normal != Vector2.up) continue;
                 to.y = hit.collider.bounds.max.y + half;
                 velocity.y = 0f;
                 break;
