@@ -29,6 +29,19 @@ namespace Example
             { KeyCode.C, InputControlType.Back },
         };
 
+        /// <summary>How many arguments each command needs at least.</summary>
+        static readonly Dictionary<string, int> Needs = new Dictionary<string, int>
+        {
+            { "player", 1 }, { "offers", 1 }, { "pick", 2 }, { "press", 2 }, { "hold", 3 }, { "aim", 3 },
+            { "move", 3 }, { "fire", 1 }, { "block", 1 }, { "hit", 2 }, { "wait", 1 }, { "hook", 1 },
+        };
+
+        /// <summary>A command line the host can't read; anything else thrown comes from the plug-in.</summary>
+        class BadCommand : Exception
+        {
+            public BadCommand(string message) : base(message) { }
+        }
+
         public static Host Instance { get; private set; }
         public readonly List<string> Output = new List<string>();
         public readonly List<string> Errors = new List<string>();
@@ -72,7 +85,7 @@ namespace Example
         }
 
         public Player Player(int id) => manager.players.FirstOrDefault(p => p != null && p.playerID == id)
-            ?? throw new ArgumentException("no player " + id);
+            ?? throw new BadCommand("no player " + id);
 
         /// <summary>A player as the game builds one, standing on the floor at (x, y).</summary>
         public Player AddPlayer(int team, float x = 0f, float y = 0.5f)
@@ -121,11 +134,13 @@ namespace Example
             Output.Clear();
             string[] a = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             if (a.Length == 0 || a[0].StartsWith("#")) return new List<string>();
-            try { Command(a, line); }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            try
             {
-                Output.Add("bad command '" + line.Trim() + "': " + (e is IndexOutOfRangeException ? "missing argument" : e.Message));
+                if (Needs.TryGetValue(a[0], out int needs) && a.Length <= needs) throw new BadCommand("missing argument");
+                Command(a, line);
             }
+            catch (BadCommand e) { Output.Add("bad command '" + line.Trim() + "': " + e.Message); }
+            catch (Exception e) { Debug.LogException(e); }
             return new List<string>(Output);
         }
 
@@ -145,7 +160,7 @@ namespace Example
                     Player pp = Player(Int(a[1]));
                     string title = string.Join(" ", a.Skip(2));
                     CardInfo card = CustomCard.BuiltCards.FirstOrDefault(c => string.Equals(c.cardName, title, StringComparison.OrdinalIgnoreCase))
-                        ?? throw new ArgumentException("no card '" + title + "'");
+                        ?? throw new BadCommand("no card '" + title + "'");
                     if (!Offers(pp).Contains(card)) { Output.Add(card.cardName + " is not offered to player " + pp.playerID); break; }
                     Cards.instance.AddCardToPlayer(pp, card, false, "", 0f, 0f, true);
                     Engine.Step();
@@ -193,7 +208,7 @@ namespace Example
                     string[] names = { "point-start", "point-end", "game-start", "game-end" };
                     string[] keys = { GameModeHooks.HookPointStart, GameModeHooks.HookPointEnd, GameModeHooks.HookGameStart, GameModeHooks.HookGameEnd };
                     int k = Array.IndexOf(names, a[1]);
-                    if (k < 0) throw new ArgumentException("unknown hook " + a[1]);
+                    if (k < 0) throw new BadCommand("unknown hook " + a[1]);
                     GameModeManager.TriggerHook(keys[k]);
                     Engine.Step();
                     Output.Add("hook " + a[1] + " ran");
@@ -213,7 +228,7 @@ namespace Example
             InputControl pad = null;
             if (p.data.playerActions.Device != null)
             {
-                if (!Pad.TryGetValue(key, out InputControlType type)) throw new ArgumentException("no controller button for " + key);
+                if (!Pad.TryGetValue(key, out InputControlType type)) throw new BadCommand("no controller button for " + key);
                 pad = p.data.playerActions.Device.GetControl(type);
             }
             if (seconds <= 0f)
@@ -262,9 +277,9 @@ namespace Example
             if (sounds.Length > 0) Output.Add("sounds since last status: " + string.Join(", ", sounds));
         }
 
-        static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);
-        static int Int(string s) => int.Parse(s, CultureInfo.InvariantCulture);
-        static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static KeyCode Key(string s) => Enum.TryParse(s, true, out KeyCode k) ? k : throw new BadCommand("no key " + s);
+        static int Int(string s) => int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : throw new BadCommand("not a whole number: " + s);
+        static float Num(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : throw new BadCommand("not a number: " + s);
         static string Num1(float f) => f.ToString("0.#", CultureInfo.InvariantCulture);
         static string Pos(Player p) => "(" + Num1(p.transform.position.x) + ", " + Num1(p.transform.position.y) + ")";
     }
