@@ -281,10 +281,7 @@ public class Gun : MonoBehaviour
     public ProjectilesToSpawn[] projectiles = new ProjectilesToSpawn[0];
 }
 
-public class GunAmmo : MonoBehaviour
-{
-    public int maxAmmo = 3;
-}
+public class GunAmmo : MonoBehaviour { }
 
 /// <summary>Fires the gun: a shot that flies straight along the aim.</summary>
 public class WeaponHandler : MonoBehaviour
@@ -316,8 +313,6 @@ public class CardInfo : MonoBehaviour
     public string cardName;
     public string cardDestription;
     public Rarity rarity;
-    public CardThemeColor.CardThemeColorType colorTheme;
-    public GameObject cardArt;
     public CardInfoStat[] cardStats = new CardInfoStat[0];
     public bool allowMultiple = true;
 }
@@ -340,20 +335,16 @@ public class CardThemeColor
 /// <summary>On a card: the card's stat multipliers live on its Gun, CharacterStatModifiers and Block.</summary>
 public class ApplyCardStats : MonoBehaviour { }
 
+/// <summary>A physics prop; nothing here moves it.</summary>
 public class NetworkPhysicsObject : MonoBehaviour
 {
-    public Vector2 velocity;
-
-    public void BulletPush(Vector2 force, Vector2 localPoint, CharacterData asker)
-    {
-        velocity += force;
-    }
+    public void BulletPush(Vector2 force, Vector2 localPoint, CharacterData asker) { }
 }
 
+/// <summary>Screen shake; nothing is drawn.</summary>
 public static class GamefeelManager
 {
-    public static Vector2 LastShake;
-    public static void GameFeel(Vector2 force) { LastShake = force; }
+    public static void GameFeel(Vector2 force) { }
 }
 
 public class MainCam : MonoBehaviour

@@ -4,9 +4,9 @@ using UnityEngine;
 
 namespace TMPro
 {
-    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2 }
+    [Flags] public enum FontStyles { Bold = 1, Italic = 2 }
     public enum TextAlignmentOptions { Left, Center, Right, BottomLeft }
-    public enum TextOverflowModes { Overflow, Ellipsis }
+    public enum TextOverflowModes { Ellipsis = 1 }
 
     public class TMP_Text : Behaviour
     {

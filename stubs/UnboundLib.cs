@@ -1,5 +1,6 @@
 // Stand-in for UnboundLib, the game's modding library: custom cards built from their overrides, RPCs
-// delivered on this machine (offline play), the settings handshake and game-mode hooks a host runs.
+// delivered on this machine (offline play), the settings handshake (never run offline) and game-mode hooks
+// a host runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,10 +12,8 @@ namespace UnboundLib
 {
     public static class Unbound
     {
-        /// <summary>Handshakes by mod id; offline the host's side runs when a game starts.</summary>
-        public static readonly Dictionary<string, Action> Handshakes = new Dictionary<string, Action>();
-
-        public static void RegisterHandshake(string modId, Action callback) { Handshakes[modId] = callback; }
+        /// <summary>A handshake runs when a player joins a room; offline nobody joins, so none runs.</summary>
+        public static void RegisterHandshake(string modId, Action callback) { }
     }
 }
 
@@ -53,8 +52,9 @@ namespace UnboundLib.Cards
             info.cardDestription = card.GetDescription();
             info.cardStats = card.GetStats();
             info.rarity = card.GetRarity();
-            info.colorTheme = card.GetTheme();
-            info.cardArt = card.GetCardArt();
+            // The face's theme and art are made as in the game; nothing here draws them.
+            card.GetTheme();
+            card.GetCardArt();
             BuiltCards.Add(info);
             callback?.Invoke(info);
         }

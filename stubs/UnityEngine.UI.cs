@@ -5,7 +5,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Image : Behaviour
     {
-        public enum Type { Simple, Filled }
+        public enum Type { Filled = 1 }
         public enum FillMethod { Horizontal }
         public enum OriginHorizontal { Left, Right }
 
@@ -21,7 +21,7 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
+        public enum ScaleMode { ScaleWithScreenSize = 1 }
         public ScaleMode uiScaleMode { get; set; }
         public Vector2 referenceResolution { get; set; }
         public float matchWidthOrHeight { get; set; }
