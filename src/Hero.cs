@@ -980,9 +980,10 @@ namespace AnimeCrossoverClash
             AddUlt(damage * UltPerDealt);
 
             // A hit within ComboWindow of the previous one extends the count; otherwise it
-            // restarts at 1. A count is announced from 3 up, once per value, and no more than
-            // every 0.25 s.
+            // restarts at 1. A count is announced from 3 up, once per value within a combo, and no
+            // more than every 0.25 s; a new combo announces its counts again.
             comboHits = Time.time - lastComboHit <= ComboWindow ? comboHits + 1 : 1;
+            if (comboHits == 1) sentCombo = 0;
             lastComboHit = Time.time;
             if (comboHits >= 3 && comboHits != sentCombo && Time.time >= nextComboSend)
             {

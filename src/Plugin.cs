@@ -60,7 +60,7 @@ namespace AnimeCrossoverClash
             HeroRegistry.AddForm<BankaiIchigoHero>(BankaiIchigoHero.Data, IchigoHero.Data.Title);
             HeroRegistry.AddForm<AdultGonHero>(AdultGonHero.Data, GonHero.Data.Title);
 
-            // heroes + transformations
+            // hero cards, one per base hero
             HeroRegistry.Add<GokuCard, GokuHero>(GokuHero.Data);
             HeroRegistry.Add<VegetaCard, VegetaHero>(VegetaHero.Data);
             HeroRegistry.Add<NarutoCard, NarutoHero>(NarutoHero.Data);

@@ -23,15 +23,6 @@ namespace AnimeCrossoverClash.Tests
             Fire();
             Assert.Equal(0f, Fire());
             NoErrors();
-
-            // Every class has its own chain: the Shinobi throws kunai, the Caster bolts, the Swordsman slashes.
-            foreach (string title in new[] { "Killua", "Gojo", "Rengoku" })
-            {
-                Fresh();
-                Pick(title);
-                Assert.True(Fire() + Fire() + Fire() > 0f, title);
-            }
-            NoErrors();
         }
 
         [Fact]
@@ -117,14 +108,16 @@ namespace AnimeCrossoverClash.Tests
         }
 
         [Fact]
-        public void J40_Assist_fires_the_partner_move_then_cools_down()
+        public void J40_J45_Crossover_Episode_brings_a_partner_once_whose_move_G_fires_then_cools_down()
         {
             Pick("Goku");
             Run("pick 0 Crossover Episode", "wait 0.5");
             Hero partner = Hero.AssistOf(P(0));
             Assert.NotNull(partner);
             Assert.NotEqual("Dragon Ball", partner.Info.Anime);
+            Assert.DoesNotContain(Host.Offers(P(0)), c => c.cardName == "Crossover Episode");
             Run("move 1 2 0.5", "press 0 G", "wait 2");
+            Assert.True(P(1).data.health < 100f, partner.Title + "'s assist missed");
             Assert.InRange(Hero.Main(P(0)).AssistLeft, 12f, 13.5f);
             Run("press 0 G");
             Assert.Contains(Texts(), t => t.StartsWith("Assist: "));
@@ -132,12 +125,24 @@ namespace AnimeCrossoverClash.Tests
         }
 
         [Fact]
-        public void J41_Three_quick_hits_show_the_combo_counter()
+        public void J41_Three_quick_hits_show_the_combo_counter_for_each_combo()
         {
-            Pick("Killua");
-            Fire(); Fire();
+            // Every class's chain lands its three hits: the Shinobi throws kunai, the Caster bolts,
+            // the Swordsman slashes.
+            foreach (string title in new[] { "Killua", "Gojo", "Rengoku" })
+            {
+                Fresh();
+                Pick(title);
+                Fire(); Fire();
+                Assert.DoesNotContain(Texts(), t => t.Contains("HIT COMBO"));
+                Fire();
+                Assert.Contains("<size=150%>3</size> HIT COMBO!", Texts());
+            }
+            // A second combo of the same length is shown again.
+            Run("wait 2.5");
             Assert.DoesNotContain(Texts(), t => t.Contains("HIT COMBO"));
-            Fire();
+            P(1).data.health = 100f;
+            Fire(); Fire(); Fire();
             Assert.Contains("<size=150%>3</size> HIT COMBO!", Texts());
             NoErrors();
         }
@@ -157,21 +162,6 @@ namespace AnimeCrossoverClash.Tests
             Run("hit 0 40");
             Assert.Equal(hp - 40f * 0.65f, P(0).data.health, 2);
             NoErrors();
-        }
-
-        [Fact]
-        public void Form_chains_need_one_Limit_Break_a_step()
-        {
-            Pick("Goku");
-            Assert.Null(HeroRegistry.NextForm(P(0), "Goku"));
-            Run("pick 0 Limit Break");
-            Assert.Equal("Super Saiyan Goku", HeroRegistry.NextForm(P(0), "Goku").Title);
-            Assert.Null(HeroRegistry.NextForm(P(0), "Super Saiyan Goku"));
-            Assert.True(HeroRegistry.CanLimitBreak(P(0)));
-            Run("pick 0 Limit Break");
-            Assert.Equal("Ultra Instinct Goku", HeroRegistry.NextForm(P(0), "Super Saiyan Goku").Title);
-            Assert.False(HeroRegistry.CanLimitBreak(P(0)));
-            Assert.Contains("Limit Break is not offered to player 0", Run("pick 0 Limit Break"));
         }
     }
 }

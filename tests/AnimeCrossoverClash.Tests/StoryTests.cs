@@ -24,24 +24,21 @@ namespace AnimeCrossoverClash.Tests
         [Fact]
         public void J44_Limit_Break_is_offered_while_the_chain_has_steps()
         {
-            Pick("Naruto");
+            // One Limit Break a step: Goku's chain has two.
+            Pick("Goku");
+            Assert.Null(HeroRegistry.NextForm(P(0), "Goku"));
             Run("pick 0 Limit Break");
-            Assert.Equal("Kurama Mode Naruto", HeroRegistry.NextForm(P(0), "Naruto").Title);
-            Assert.False(Offered(0, "Limit Break"));
+            Assert.Equal("Super Saiyan Goku", HeroRegistry.NextForm(P(0), "Goku").Title);
+            Assert.Null(HeroRegistry.NextForm(P(0), "Super Saiyan Goku"));
+            Assert.True(HeroRegistry.CanLimitBreak(P(0)));
+            Run("pick 0 Limit Break");
+            Assert.Equal("Ultra Instinct Goku", HeroRegistry.NextForm(P(0), "Super Saiyan Goku").Title);
+            Assert.False(HeroRegistry.CanLimitBreak(P(0)));
+            Assert.Contains("Limit Break is not offered to player 0", Run("pick 0 Limit Break"));
+            // A hero with no form is never offered one.
             Fresh();
             Pick("Sasuke");
             Assert.False(Offered(0, "Limit Break"));
-        }
-
-        [Fact]
-        public void J45_Crossover_Episode_brings_a_partner_from_another_series_once()
-        {
-            Pick("Tanjiro");
-            Run("pick 0 Crossover Episode", "wait 0.5");
-            Hero partner = Hero.AssistOf(P(0));
-            Assert.NotEqual("Demon Slayer", partner.Info.Anime);
-            Assert.False(Offered(0, "Crossover Episode"));
-            NoErrors();
         }
 
         [Fact]
