@@ -154,7 +154,7 @@ namespace BepInEx.Configuration
             // Values read from disk whose entry is not bound yet are written back as they were.
             List<string> unbound = new List<string>(onDisk.Keys);
             foreach (ConfigEntryBase e in entries) unbound.Remove(e.Section + "/" + e.Key);
-            foreach (string k in unbound) if (!sections.Contains(k.Substring(0, k.IndexOf('/')))) sections.Add(k.Substring(0, k.IndexOf('/')));
+            foreach (string k in unbound) if (!sections.Contains(k.Remove(k.IndexOf('/')))) sections.Add(k.Remove(k.IndexOf('/')));
             sections.Sort(StringComparer.Ordinal);
             foreach (string section in sections)
             {

@@ -517,9 +517,9 @@ namespace UnityEngine
     public enum TextureFormat { RGBA32 = 4 }
     public enum FilterMode { Bilinear = 1 }
 
+    /// <summary>Knows its size; the pixels it is given are not kept, as nothing is drawn.</summary>
     public class Texture2D : Object
     {
-        Color[] pixels;
         public int width { get; private set; }
         public int height { get; private set; }
         public FilterMode filterMode { get; set; }
@@ -528,20 +528,18 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+        public void SetPixel(int x, int y, Color c) { }
         public void Apply() { }
 
-        /// <summary>Reads a PNG's size from its header; the pixels start transparent.</summary>
+        /// <summary>Reads a PNG's size from its header.</summary>
         public bool LoadImage(byte[] data)
         {
             byte[] sig = { 137, 80, 78, 71, 13, 10, 26, 10 };
             if (data == null || data.Length < 24 || !data.Take(8).SequenceEqual(sig)) return false;
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            pixels = new Color[width * height];
             return width > 0 && height > 0;
         }
     }
@@ -551,17 +549,13 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite();
     }
 
+    /// <summary>A named clip; its samples are not kept, as nothing is heard.</summary>
     public class AudioClip : Object
     {
-        float[] data;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, data = new float[lengthSamples * channels] };
+            => new AudioClip { name = name };
 
-        public bool SetData(float[] samples, int offset)
-        {
-            Array.Copy(samples, 0, data, offset, Math.Min(samples.Length, data.Length - offset));
-            return true;
-        }
+        public bool SetData(float[] samples, int offset) => true;
     }
 
     /// <summary>Counts what it plays: a host can read how many clips went out and at what volume.</summary>

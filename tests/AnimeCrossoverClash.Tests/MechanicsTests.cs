@@ -141,7 +141,7 @@ namespace AnimeCrossoverClash.Tests
             // A second combo of the same length is shown again.
             Run("wait 2.5");
             Assert.DoesNotContain(Texts(), t => t.Contains("HIT COMBO"));
-            P(1).data.health = 100f;
+            P(1).data.health = 100f; // the first combo nearly killed the enemy
             Fire(); Fire(); Fire();
             Assert.Contains("<size=150%>3</size> HIT COMBO!", Texts());
             NoErrors();

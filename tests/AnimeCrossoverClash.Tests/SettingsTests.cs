@@ -57,10 +57,10 @@ namespace AnimeCrossoverClash.Tests
                     { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true });
                 host.StandardInput.Write("player 0\noffers 0\n");
                 host.StandardInput.Close();
-                string offers = host.StandardOutput.ReadToEnd().Split('\n').Single(l => l.StartsWith("offers to player 0: "));
+                string[] offers = host.StandardOutput.ReadToEnd().Split('\n').Single(l => l.StartsWith("offers to player 0: ")).Substring(20).Split(", ");
                 host.WaitForExit();
-                Assert.Contains("Vegeta", offers.Substring(20).Split(", "));
-                Assert.DoesNotContain("Goku", offers.Substring(20).Split(", "));
+                Assert.Contains("Vegeta", offers);
+                Assert.DoesNotContain("Goku", offers);
                 Assert.Contains("Goku = false", File.ReadAllText(Path.Combine(dir, Cfg)));
             }
             finally { Directory.Delete(dir, true); }
