@@ -53,9 +53,9 @@ namespace AnimeCrossoverClash
             {
                 Shout("HOLLOW... PURPLE.");
                 Impact(35f, Purple, 0.5f, 0f);                    // screen flash
-                // Aim is read again at fire time. The dir passed in only orients the orbs, not the
-                // shot.
-                Volley(ProjectileKind.Purple, AimDir(), 0f, 1, Purple);
+                // The shot goes along the dir passed in, as the orbs do: the aim at cast, or the
+                // ultimate's target.
+                Volley(ProjectileKind.Purple, dir, 0f, 1, Purple);
             });
         }
 

@@ -41,9 +41,9 @@ namespace AnimeCrossoverClash
                 // Unscaled time keeps the card moving when the time scale is slowed or set to
                 // zero.
                 c.born = Time.unscaledTime;
-                // Up to three cards at once; each takes its own band so they do not land
-                // on top of one another.
-                c.slot = showing.Count % 3;
+                // Up to three cards at once; each takes the first band no showing card holds, so
+                // they do not land on top of one another.
+                while (c.slot < 2 && showing.Exists(x => x.slot == c.slot)) c.slot++;
                 showing.Add(c);
                 c.Build(lookKey, line, sub, color);
             }

@@ -93,8 +93,8 @@ namespace AnimeCrossoverClash
                     Vector2 from = Pos;
                     List<Player> caught = ThunderDash(d, 30f, 65f, 1.8f, 1.5f);
                     // i / 5 gives 0, 0.2 … 1.0, so the six bolts run from the start to the end
-                    // point inclusive. The end uses Pos read after the dash.
-                    for (int i = 0; i < 6; i++) HeroNet.SendLightning(Vector2.Lerp(from, Pos + d * Reach(30f), i / 5f), Look.Glow);
+                    // point inclusive, along the same line as the dash's zigzag.
+                    for (int i = 0; i < 6; i++) HeroNet.SendLightning(Vector2.Lerp(from, from + d * Reach(30f), i / 5f), Look.Glow);
                     foreach (Player foe in caught) HeroNet.SendLightning(foe.transform.position, Look.Glow);
                 });
             });
