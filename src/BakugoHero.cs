@@ -40,33 +40,33 @@ namespace AnimeCrossoverClash
         {
             // Bonus ki is added only on the local instance, only while charging and alive, at 40
             // per second, and before base.Update so it is already counted in the same frame.
-            if (this.IsLocal && this.Charging && this.player != null && !this.player.data.dead)
+            if (IsLocal && Charging && player != null && !player.data.dead)
             {
-                this.Ki += 40f * Time.deltaTime;
+                Ki += 40f * Time.deltaTime;
             }
             base.Update();
         }
 
         protected override void DefineKit()
         {
-            this.Ability(0, 25f, 1.5f, delegate (Vector2 dir)
+            Ability(0, 25f, 1.5f, delegate (Vector2 dir)
             {
                 Shout("AP SHOT: AUTO CANNON!");
                 // Five shots fire 0.08 s apart, and AimDir() is read on each shot, so the burst
                 // follows the aim as it moves instead of keeping dir.
-                this.Repeat(5, 0.08f, delegate
+                Repeat(5, 0.08f, delegate
                 {
-                    this.Volley(ProjectileKind.APShot, AimDir(), 0f, 1);
+                    Volley(ProjectileKind.APShot, AimDir(), 0f, 1);
                 });
             }
             );
-            this.Ability(1, 20f, 1.5f, delegate (Vector2 dir)
+            Ability(1, 20f, 1.5f, delegate (Vector2 dir)
             {
                 // The start point is saved before the dash, so the trailing bursts march out from
                 // where the rush began, not from where the hero lands.
-                Vector2 origin = this.Pos;
-                this.Blast(origin - dir * 0.6f, 1.5f, 10f, 12f);
-                this.Dash(dir, 10f, 14f, 1f, 18f);
+                Vector2 origin = Pos;
+                Blast(origin - dir * 0.6f, 1.5f, 10f, 12f);
+                Dash(dir, 10f, 14f, 1f, 18f);
                 // Bursts land at Reach(3), Reach(6) and Reach(9) from the origin, 0.08, 0.16 and
                 // 0.24 s after the cast.
                 for (int step = 1; step <= 3; step++)
@@ -74,45 +74,44 @@ namespace AnimeCrossoverClash
                     // burst is declared inside the loop, so each delayed blast keeps its own
                     // point.
                     Vector2 burst = origin + dir * Reach(step * 3f);
-                    int shot = step;
-                    this.After(shot * 0.08f, delegate
+                    After(step * 0.08f, delegate
                     {
-                        this.Blast(burst, 1.6f, 8f, 12f);
+                        Blast(burst, 1.6f, 8f, 12f);
                     });
                 }
             }
             );
-            this.Ability(2, 30f, 4f, delegate (Vector2 dir)
+            Ability(2, 30f, 4f, delegate (Vector2 dir)
             {
                 Shout("STUN GRENADE!");
                 // Only foes returned by this blast are stunned, for 1.2 s each.
-                foreach (Player foe in this.Blast(this.Pos + dir * 1.5f * this.SizeScale, 4f, 18f, 28f, Color.white))
+                foreach (Player foe in Blast(Pos + dir * 1.5f * SizeScale, 4f, 18f, 28f, Color.white))
                 {
                     HeroNet.SendStun(foe, 1.2f);
                 }
-                this.Impact(16f, Color.white, 0.55f, 0f);
+                Impact(16f, Color.white, 0.55f, 0f);
             }
             );
-            this.Ultimate(delegate (Vector2 dir)
+            Ultimate(delegate (Vector2 dir)
             {
                 Shout("HOWITZER...");
-                this.Zone(this.Pos, 3f, 15f, 1f, ZoneEffect.Lift, true, Boom);
-                this.Fly(1f);
-                HeroNet.SendPush(this.player, Vector2.up * 30f + dir * 10f, 0.4f);
-                this.After(0.7f, delegate
+                Zone(Pos, 3f, 15f, 1f, ZoneEffect.Lift, true, Boom);
+                Fly(1f);
+                HeroNet.SendPush(player, Vector2.up * 30f + dir * 10f, 0.4f);
+                After(0.7f, delegate
                 {
                     // The target is picked 0.7 s after launch, not at cast. With no foe within 25,
                     // the strike goes 6 units along the aim at that moment.
-                    Player enemy = this.NearestEnemy(25f);
-                    Vector2 spot = enemy != null ? new Vector2(enemy.transform.position.x, enemy.transform.position.y) : this.Pos + AimDir() * 6f;
-                    this.Teleport(spot + Vector2.up * 2f);
-                    this.After(0.1f, delegate
+                    Player enemy = NearestEnemy(25f);
+                    Vector2 spot = enemy != null ? (Vector2)enemy.transform.position : Pos + AimDir() * 6f;
+                    Teleport(spot + Vector2.up * 2f);
+                    After(0.1f, delegate
                     {
                         Shout("IMPACT!!");
                         // Centred on the saved spot, not on where the enemy has moved in the 0.1 s
                         // since the teleport.
-                        this.Blast(spot, 7.5f, 65f, 48f, Boom);
-                        this.Impact(45f, Boom, 0.7f, 0.85f);
+                        Blast(spot, 7.5f, 65f, 48f, Boom);
+                        Impact(45f, Boom, 0.7f, 0.85f);
                         for (int i = 0; i < 8; i++)
                         {
                             // Eight scatter points, each drawn at random within 6 units of the

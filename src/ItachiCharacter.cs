@@ -37,62 +37,62 @@ namespace AnimeCrossoverClash
         public override string Cry { get { return "..."; } }
         protected override void DefineKit()
         {
-            this.Ability(0, 15f, 1.2f, delegate (Vector2 dir)
+            Ability(0, 15f, 1.2f, delegate (Vector2 dir)
             {
-                this.Lunge(dir);
-                this.Volley(ProjectileKind.Shuriken, dir, 40f, 5);
+                Lunge(dir);
+                Volley(ProjectileKind.Shuriken, dir, 40f, 5);
                 // The second volley re-reads the aim 0.15 s later.
-                this.After(0.15f, delegate
+                After(0.15f, delegate
                 {
-                    this.Volley(ProjectileKind.Shuriken, AimDir(), 30f, 4);
+                    Volley(ProjectileKind.Shuriken, AimDir(), 30f, 4);
                 });
             }
             );
-            this.Ability(1, 25f, 5f, delegate (Vector2 dir)
+            Ability(1, 25f, 5f, delegate (Vector2 dir)
             {
-                this.Resist(0f, 0.5f);
-                this.Minions(MinionKind.Crow, 6, 4f);
+                Resist(0f, 0.5f);
+                Minions(MinionKind.Crow, 6, 4f);
                 // The escape runs opposite to dir, up to Reach(7). With no clear spot there is no
                 // teleport, but the crows still spawn.
-                Vector2? escape = HeroPhysics.FurthestClear(this.player, -dir, Reach(7f), false);
+                Vector2? escape = HeroPhysics.FurthestClear(player, -dir, Reach(7f), false);
                 if (escape.HasValue)
                 {
-                    this.Teleport(escape.Value);
+                    Teleport(escape.Value);
                 }
             }
             );
-            this.Ability(2, 45f, 9f, delegate
+            Ability(2, 45f, 9f, delegate
             {
                 // Uses the same 12-unit range as the EnemyWithin(12f) gate.
-                Player target = this.NearestEnemy(12f);
-                Shout("TSUKUYOMI", new Vector2(target.transform.position.x, target.transform.position.y) + Vector2.up * 2f);
+                Player target = NearestEnemy(12f);
+                Shout("TSUKUYOMI", (Vector2)target.transform.position + Vector2.up * 2f);
                 SpectacleNet.SendImpact(10f, Crimson, 0.5f, 0.9f);
-                HeroNet.SendRing(new Vector2(target.transform.position.x, target.transform.position.y), new Color(0.9f, 0.1f, 0.15f, 0.9f), 4f, 0.4f, 0.6f, false);
-                this.Hit(target, Vector2.up, 20f);
+                HeroNet.SendRing(target.transform.position, new Color(0.9f, 0.1f, 0.15f, 0.9f), 4f, 0.4f, 0.6f, false);
+                Hit(target, Vector2.up, 20f);
                 // The seal (4.5 s) outlasts the stun (2.2 s).
                 HeroNet.SendStun(target, 2.2f);
                 HeroNet.SendSeal(target, 4.5f);
             }
-            , this.EnemyWithin(12f));
-            this.Ultimate(delegate (Vector2 dir)
+            , EnemyWithin(12f));
+            Ultimate(delegate (Vector2 dir)
             {
-                this.Avatar(7f, new Color(0.95f, 0.2f, 0.25f, 0.45f), 8f);
-                this.Impact(25f, Crimson, 0.35f, 0.9f);
-                this.Resist(0.3f, 8f);
+                Avatar(7f, new Color(0.95f, 0.2f, 0.25f, 0.45f), 8f);
+                Impact(25f, Crimson, 0.35f, 0.9f);
+                Resist(0.3f, 8f);
                 // 16 × 0.5 s = 8 s, matching the 8 s Avatar and Resist; change them together.
-                this.Repeat(16, 0.5f, delegate
+                Repeat(16, 0.5f, delegate
                 {
-                    this.ReflectBullets(5f, ProjectileKind.Fireball);
+                    ReflectBullets(5f, ProjectileKind.Fireball);
                 });
-                this.After(0.6f, delegate
+                After(0.6f, delegate
                 {
                     Shout("TOTSUKA BLADE");
                     // The aim is read at 0.6 s, not at cast.
-                    foreach (Player foe in this.Beam(AimDir(), 14f, 1.6f, 45f, 25f, Crimson))
+                    foreach (Player foe in Beam(AimDir(), 14f, 1.6f, 45f, 25f, Crimson))
                     {
                         HeroNet.SendSeal(foe, 5f);
                     }
-                    this.Impact(18f, 0f, 0f);
+                    Impact(18f, 0f, 0f);
                 });
             }
             );

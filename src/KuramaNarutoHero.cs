@@ -40,57 +40,57 @@ namespace AnimeCrossoverClash
         public override HeroInfo Info { get { return Data; } }
         protected override void DefineKit()
         {
-            this.Ability(0, 30f, 2f, delegate (Vector2 dir)
+            Ability(0, 30f, 2f, delegate (Vector2 dir)
             {
-                this.Rasengan(dir, 46f, true);
+                Rasengan(dir, 46f, true);
             }
             );
-            this.Ability(1, 35f, 4f, delegate
+            Ability(1, 35f, 4f, delegate
             {
                 // Every foe within 16 is hit and stunned for 0.5 s, then pulled toward a point 2.5
                 // units along the aim, fixed at cast.
-                List<Player> grabbed = this.EnemiesWithin(16f);
-                Vector2 center = this.Pos + this.AimDir() * 2.5f;
+                List<Player> grabbed = EnemiesWithin(16f);
+                Vector2 center = Pos + AimDir() * 2.5f;
                 foreach (Player foe in grabbed)
                 {
-                    HeroNet.SendLine(this.Pos, new Vector2(foe.transform.position.x, foe.transform.position.y), Chakra, 0.9f, 0.6f);
-                    this.Hit(foe, this.Toward(foe), 12f);
+                    HeroNet.SendLine(Pos, foe.transform.position, Chakra, 0.9f, 0.6f);
+                    Hit(foe, Toward(foe), 12f);
                     HeroNet.SendStun(foe, 0.5f);
                 }
-                this.Pull(center, 16f, 45f);
-                this.After(0.35f, delegate
+                Pull(center, 16f, 45f);
+                After(0.35f, delegate
                 {
                     // This blast uses center from cast time, 0.35 s after the pull.
-                    this.Blast(center, 3f, 20f, 26f, Chakra);
-                    this.Impact(14f, 0f, 0f);
+                    Blast(center, 3f, 20f, 26f, Chakra);
+                    Impact(14f, 0f, 0f);
                 });
             }
-            , this.EnemyWithin(16f));
-            this.Ability(2, 45f, 4f, delegate (Vector2 dir)
+            , EnemyWithin(16f));
+            Ability(2, 45f, 4f, delegate (Vector2 dir)
             {
                 Shout("RASENSHURIKEN!");
-                this.Lunge(dir);
+                Lunge(dir);
                 // Three volleys of 2 fire 0.18 s apart, each with the aim re-read.
-                this.Repeat(3, 0.18f, delegate
+                Repeat(3, 0.18f, delegate
                 {
-                    this.Volley(ProjectileKind.Rasenshuriken, AimDir(), 35f, 2);
+                    Volley(ProjectileKind.Rasenshuriken, AimDir(), 35f, 2);
                 });
             }
             );
-            this.Ultimate(delegate (Vector2 dir)
+            Ultimate(delegate (Vector2 dir)
             {
-                this.Avatar(6f, new Color(1f, 0.55f, 0.1f, 0.5f), 2.5f);
+                Avatar(6f, new Color(1f, 0.55f, 0.1f, 0.5f), 2.5f);
                 Shout("TAILED BEAST BOMB!");
                 // The launch point is fixed at cast, 4 × SizeScale above the hero. The bomb leaves
                 // from there even if the hero moves during the 0.85 s wind-up.
-                Vector2 top = this.Pos + Vector2.up * 4f * this.SizeScale;
-                SpectacleNet.SendGather(this.player, 4f * this.SizeScale, new Color(0.45f, 0.15f, 0.5f), 0.85f);
-                this.Impact(8f, 0f, 0.88f);
-                this.After(0.85f, delegate
+                Vector2 top = Pos + Vector2.up * 4f * SizeScale;
+                SpectacleNet.SendGather(player, 4f * SizeScale, new Color(0.45f, 0.15f, 0.5f), 0.85f);
+                Impact(8f, 0f, 0.88f);
+                After(0.85f, delegate
                 {
-                    this.Impact(30f, Chakra, 0.4f, 0f);
+                    Impact(30f, Chakra, 0.4f, 0f);
                     // The aim is read at launch, not at cast.
-                    HeroNet.SendVolley(this.player, ProjectileKind.BeastBomb, top, Hero.Deg(AimDir()), 0f, 1, new Color(0.3f, 0.1f, 0.35f));
+                    HeroNet.SendVolley(player, ProjectileKind.BeastBomb, top, Hero.Deg(AimDir()), 0f, 1, new Color(0.3f, 0.1f, 0.35f));
                 });
             }
             );

@@ -43,7 +43,7 @@ namespace AnimeCrossoverClash
         protected override void OnBlocked()
         {
             // Each block grants Resist(0.5, 1.2) for 1.2 s.
-            this.Resist(0.5f, 1.2f);
+            Resist(0.5f, 1.2f);
         }
         /// <summary>
         /// dir is fixed at cast, and the beam fires 0.25 s after the lunge. The ring sits at 80% of
@@ -52,55 +52,55 @@ namespace AnimeCrossoverClash
         protected void GiantFist(Vector2 dir, float length, float width, float damage, string shout)
         {
             Shout(shout);
-            this.Lunge(dir);
-            this.After(0.25f, delegate
+            Lunge(dir);
+            After(0.25f, delegate
             {
-                this.Beam(dir, length, width, damage, 40f, new Color(1f, 0.82f, 0.62f));
-                HeroNet.SendRing(this.Pos + dir * Reach(length) * 0.8f, new Color(1f, 0.85f, 0.7f, 0.9f), 0.5f, width * 2.5f, 0.35f, true);
-                this.Impact(22f, 0f, 0.92f);
+                Beam(dir, length, width, damage, 40f, new Color(1f, 0.82f, 0.62f));
+                HeroNet.SendRing(Pos + dir * Reach(length) * 0.8f, new Color(1f, 0.85f, 0.7f, 0.9f), 0.5f, width * 2.5f, 0.35f, true);
+                Impact(22f, 0f, 0.92f);
             });
         }
         protected override void DefineKit()
         {
-            this.Ability(0, 15f, 1f, delegate (Vector2 dir)
+            Ability(0, 15f, 1f, delegate (Vector2 dir)
             {
                 Shout("GUM-GUM PISTOL!");
                 // The stretch line goes to Reach(9), matching the punch's 9 range.
-                this.Line(this.Pos, this.Pos + dir * Reach(9f), 0.5f);
-                this.Punch(dir, 26f, 9f, 10f, 26f);
+                Line(Pos, Pos + dir * Reach(9f), 0.5f);
+                Punch(dir, 26f, 9f, 10f, 26f);
             }
             );
-            this.Ability(1, 20f, 2f, delegate (Vector2 dir)
+            Ability(1, 20f, 2f, delegate (Vector2 dir)
             {
                 Shout("ROCKET!");
                 // The line goes to Reach(14), matching the 14-unit dash.
-                this.Line(this.Pos, this.Pos + dir * Reach(14f), 0.2f);
-                this.Dash(dir, 14f, 18f, 1f, 24f);
+                Line(Pos, Pos + dir * Reach(14f), 0.2f);
+                Dash(dir, 14f, 18f, 1f, 24f);
             }
             );
-            this.Ability(2, 40f, 5f, delegate (Vector2 dir)
+            Ability(2, 40f, 5f, delegate (Vector2 dir)
             {
-                this.GiantFist(dir, 10f, 1.6f, 45f, "GEAR THIRD: ELEPHANT GUN!");
+                GiantFist(dir, 10f, 1.6f, 45f, "GEAR THIRD: ELEPHANT GUN!");
             }
             );
-            this.Ultimate(delegate (Vector2 dir)
+            Ultimate(delegate (Vector2 dir)
             {
                 Shout("GEAR SECOND!");
                 // The 10 s buffs cover all three rounds, which end by about 1.7 to 2.6 s.
-                this.Empower(1.4f, 10f);
-                this.SpeedUp(1.35f, 10f);
-                this.Impact(15f, 0f, 0.9f);
-                this.Repeat(3, 0.85f, delegate
+                Empower(1.4f, 10f);
+                SpeedUp(1.35f, 10f);
+                Impact(15f, 0f, 0.9f);
+                Repeat(3, 0.85f, delegate
                 {
                     // The target is re-picked each round. With nobody within 18 there is no
                     // teleport, and the barrage fires along the aim.
-                    Player victim = this.NearestEnemy(18f);
+                    Player victim = NearestEnemy(18f);
                     if (victim != null)
                     {
-                        this.Teleport(SpotBehind(victim, 2f));
+                        Teleport(SpotBehind(victim, 2f));
                     }
                     Shout("JET GATLING!");
-                    this.Barrage(victim != null ? Toward(victim) : AimDir(), 6f, 22f, 5f, 40f);
+                    Barrage(victim != null ? Toward(victim) : AimDir(), 6f, 22f, 5f, 40f);
                 });
             }
             );

@@ -41,9 +41,9 @@ namespace AnimeCrossoverClash
         {
             // Regen of 1.5 ki per second runs only when local, alive and not charging, and before
             // base.Update.
-            if (this.IsLocal && this.player != null && !this.player.data.dead && !this.Charging)
+            if (IsLocal && player != null && !player.data.dead && !Charging)
             {
-                this.Ki += 1.5f * Time.deltaTime;
+                Ki += 1.5f * Time.deltaTime;
             }
             base.Update();
         }
@@ -55,41 +55,39 @@ namespace AnimeCrossoverClash
         {
             // With nobody in range, target is null and every delayed step returns early; only the
             // shout plays.
-            Player target = this.NearestEnemy(range);
+            Player target = NearestEnemy(range);
             Shout("U-ZU-MA-KI...");
             int next = 0;
-            this.Repeat(5, 0.1f, delegate
+            Repeat(5, 0.1f, delegate
             {
                 // Re-checked on every tick, since the target can die partway through.
                 if (target == null || target.data.dead)
                 {
                     return;
                 }
-                int index = next++;
-                // index runs 0 to 4, giving 30, 102, 174, 246 and 318 degrees; 0.017453292 is
-                // π/180, turning degrees into radians.
-                float step = (index * 72f + 30f) * 0.017453292f;
-                Vector2 at = new Vector2(target.transform.position.x, target.transform.position.y);
+                // next runs 0 to 4, giving 30, 102, 174, 246 and 318 degrees.
+                float step = (next++ * 72f + 30f) * Mathf.Deg2Rad;
+                Vector2 at = target.transform.position;
                 // Each strike starts 2 units out and hits inward, along at - from.
                 Vector2 from = at + new Vector2(Mathf.Cos(step), Mathf.Sin(step)) * 2f;
                 HeroNet.SendLine(from, at, new Color(1f, 0.6f, 0.15f), 0.5f, 0.25f);
-                this.Hit(target, at - from, 7f);
+                Hit(target, at - from, 7f);
                 HeroNet.SendPush(target, Vector2.up * 16f, 0.12f);
             });
             // This delay does not depend on Repeat, so changing the hit count or gap can make the
             // slam overlap the strikes.
-            this.After(0.6f, delegate
+            After(0.6f, delegate
             {
                 if (target == null || target.data.dead)
                 {
                     return;
                 }
                 Shout("NARUTO RENDAN!");
-                Vector2 spot = new Vector2(target.transform.position.x, target.transform.position.y);
-                this.Teleport(spot + Vector2.up * 2.5f);
-                this.Hit(target, Vector2.down, 26f);
+                Vector2 spot = target.transform.position;
+                Teleport(spot + Vector2.up * 2.5f);
+                Hit(target, Vector2.down, 26f);
                 HeroNet.SendPush(target, Vector2.down * 55f, 0.3f);
-                this.Impact(15f, 0f, 0f);
+                Impact(15f, 0f, 0f);
             });
         }
         /// <summary>
@@ -98,54 +96,54 @@ namespace AnimeCrossoverClash
         protected void Rasengan(Vector2 dir, float damage, bool big)
         {
             Shout(big ? "BIG BALL RASENGAN!" : "RASENGAN!");
-            this.Dash(dir, 6f, 0f, 0.6f, 0f);
+            Dash(dir, 6f, 0f, 0.6f, 0f);
             // The punch comes 0.08 s into the dash and uses the position the hero has reached by
             // then.
-            this.After(0.08f, delegate
+            After(0.08f, delegate
             {
-                List<Player> hit = this.Punch(dir, damage, big ? 3.6f : 2.6f, 60f, big ? 42f : 32f);
-                this.Blast(this.Pos + dir * 1.8f * this.SizeScale, big ? 3.2f : 1.6f, big ? damage * 0.5f : 0f, big ? 24f : 0f, WindBlue);
+                List<Player> hit = Punch(dir, damage, big ? 3.6f : 2.6f, 60f, big ? 42f : 32f);
+                Blast(Pos + dir * 1.8f * SizeScale, big ? 3.2f : 1.6f, big ? damage * 0.5f : 0f, big ? 24f : 0f, WindBlue);
                 foreach (Player foe in hit)
                 {
                     HeroNet.SendStun(foe, 0.35f);
                 }
-                this.Impact(big ? 18f : 9f, 0f, 0f);
+                Impact(big ? 18f : 9f, 0f, 0f);
             });
         }
         protected override void DefineKit()
         {
-            this.Ability(0, 25f, 2f, delegate (Vector2 dir)
+            Ability(0, 25f, 2f, delegate (Vector2 dir)
             {
-                this.Rasengan(dir, 34f, false);
+                Rasengan(dir, 34f, false);
             }
             );
-            this.Ability(1, 35f, 8f, delegate
+            Ability(1, 35f, 8f, delegate
             {
                 Shout("MULTI SHADOW CLONE JUTSU!");
-                this.Minions(MinionKind.Clone, 5, 9f);
+                Minions(MinionKind.Clone, 5, 9f);
             }
             );
             // EnemyWithin(10f) matches the barrage range; keep the two equal.
-            this.Ability(2, 30f, 4f, delegate
+            Ability(2, 30f, 4f, delegate
             {
-                this.UzumakiBarrage(10f);
+                UzumakiBarrage(10f);
             }
-            , this.EnemyWithin(10f));
-            this.Ultimate(delegate (Vector2 dir)
+            , EnemyWithin(10f));
+            Ultimate(delegate (Vector2 dir)
             {
-                this.Lunge(dir);
-                this.Impact(15f, WindBlue, 0.3f, 0.9f);
-                this.Volley(ProjectileKind.Rasenshuriken, dir, 0f, 1);
-                this.Minions(MinionKind.Clone, 3, 7f);
-                this.After(0.7f, delegate
+                Lunge(dir);
+                Impact(15f, WindBlue, 0.3f, 0.9f);
+                Volley(ProjectileKind.Rasenshuriken, dir, 0f, 1);
+                Minions(MinionKind.Clone, 3, 7f);
+                After(0.7f, delegate
                 {
                     // The target is chosen 0.7 s after the throw; with none within 25, the zone
                     // goes 10 units along the current aim.
-                    Player lead = this.NearestEnemy(25f);
-                    Vector2 spot = lead != null ? new Vector2(lead.transform.position.x, lead.transform.position.y) : this.Pos + AimDir() * 10f;
+                    Player lead = NearestEnemy(25f);
+                    Vector2 spot = lead != null ? (Vector2)lead.transform.position : Pos + AimDir() * 10f;
                     Shout("RASENSHURIKEN!", spot + Vector2.up * 3f);
-                    this.Zone(spot, 5f, 30f, 2.2f, ZoneEffect.Pull, false, WindBlue);
-                    this.Impact(25f, WindBlue, 0.3f, 0f);
+                    Zone(spot, 5f, 30f, 2.2f, ZoneEffect.Pull, false, WindBlue);
+                    Impact(25f, WindBlue, 0.3f, 0f);
                 });
             }
             );

@@ -40,16 +40,16 @@ namespace AnimeCrossoverClash
         protected override void OnBlocked()
         {
             // Each block adds 15 ki, capped at MaxKi.
-            this.Ki = Mathf.Min(this.MaxKi, this.Ki + 15f);
+            Ki = Mathf.Min(MaxKi, Ki + 15f);
         }
         protected override void DefineKit()
         {
-            this.Ability(0, 25f, 2f, delegate (Vector2 dir)
+            Ability(0, 25f, 2f, delegate (Vector2 dir)
             {
                 // Saved before the dash, so the zigzag starts at the dash's origin.
-                Vector2 from = this.Pos;
+                Vector2 from = Pos;
                 Shout("CHIDORI!");
-                List<Player> hit = this.Dash(dir, 8f, 28f, 0.9f, 18f);
+                List<Player> hit = Dash(dir, 8f, 28f, 0.9f, 18f);
                 // The zigzag always reaches the full Reach(8), wherever the dash stops.
                 HeroNet.SendZigzag(from, from + dir * Reach(8f), Lightning, 0.8f);
                 foreach (Player foe in hit)
@@ -59,71 +59,71 @@ namespace AnimeCrossoverClash
                 // The impact plays only when the dash hit someone.
                 if (hit.Count > 0)
                 {
-                    this.Impact(12f, Lightning, 0.2f, 0f);
+                    Impact(12f, Lightning, 0.2f, 0f);
                 }
             }
             );
-            this.Ability(1, 30f, 3f, delegate (Vector2 dir)
+            Ability(1, 30f, 3f, delegate (Vector2 dir)
             {
                 Shout("FIRE STYLE: GREAT FIREBALL!");
-                this.Lunge(dir);
-                this.Volley(ProjectileKind.GreatFireball, dir, 0f, 1);
+                Lunge(dir);
+                Volley(ProjectileKind.GreatFireball, dir, 0f, 1);
             }
             );
-            this.Ability(2, 40f, 6f, delegate (Vector2 dir)
+            Ability(2, 40f, 6f, delegate (Vector2 dir)
             {
                 // Searches the same 16-unit range as the EnemyWithin(16f) gate below; keep the two
                 // equal.
-                Player target = this.NearestEnemy(16f);
-                Shout("AMATERASU", new Vector2(target.transform.position.x, target.transform.position.y) + Vector2.up * 2f);
-                this.Hit(target, Vector2.up, 8f);
+                Player target = NearestEnemy(16f);
+                Shout("AMATERASU", (Vector2)target.transform.position + Vector2.up * 2f);
+                Hit(target, Vector2.up, 8f);
                 Burn.Apply(player, target, 10f * DamageStat, 6f, 1);
                 // Six ticks, 1 s apart. Each tick spreads a weaker burn (8 × DamageStat for 4 s)
                 // to other foes within 4 of the target; the target itself is skipped.
-                this.Repeat(6, 1f, delegate
+                Repeat(6, 1f, delegate
                 {
                     if (target == null || target.data.dead)
                     {
                         return;
                     }
-                    foreach (Player nearby in this.EnemiesWithin(new Vector2(target.transform.position.x, target.transform.position.y), 4f))
+                    foreach (Player nearby in EnemiesWithin(target.transform.position, 4f))
                     {
                         if (nearby != target)
                         {
                             Burn.Apply(player, nearby, 8f * DamageStat, 4f, 1);
-                            HeroNet.SendLine(new Vector2(target.transform.position.x, target.transform.position.y), new Vector2(nearby.transform.position.x, nearby.transform.position.y), new Color(0.1f, 0.02f, 0.12f), 0.4f, 0.4f);
+                            HeroNet.SendLine(target.transform.position, nearby.transform.position, new Color(0.1f, 0.02f, 0.12f), 0.4f, 0.4f);
                         }
                     }
                 });
             }
-            , this.EnemyWithin(16f));
-            this.Ultimate(delegate (Vector2 dir)
+            , EnemyWithin(16f));
+            Ultimate(delegate (Vector2 dir)
             {
                 Shout("THE SKY IS MINE.");
                 SpectacleNet.SendOverlay(new Color(0.05f, 0.05f, 0.15f, 0.55f), 2f);
-                this.Impact(5f, 0f, 0f);
-                this.Repeat(16, 0.12f, delegate
+                Impact(5f, 0f, 0f);
+                Repeat(16, 0.12f, delegate
                 {
                     // Strikes land around the hero's current position, up to 18 units either side
                     // horizontally and from 4 below to 8 above.
-                    Vector2 strike = this.Pos + new Vector2(Random.Range(-18f, 18f), Random.Range(-4f, 8f));
+                    Vector2 strike = Pos + new Vector2(Random.Range(-18f, 18f), Random.Range(-4f, 8f));
                     HeroNet.SendLightning(strike, Lightning);
-                    foreach (Player foe in this.EnemiesWithin(strike, 1.8f))
+                    foreach (Player foe in EnemiesWithin(strike, 1.8f))
                     {
-                        this.Hit(foe, Vector2.down, 8f);
+                        Hit(foe, Vector2.down, 8f);
                     }
                 });
                 // At 2.1 s, after the sixteenth strike at about 1.8 to 1.9 s.
-                this.After(2.1f, delegate
+                After(2.1f, delegate
                 {
                     Shout("KIRIN!");
-                    this.Impact(40f, Color.white, 0.8f, 0.85f);
+                    Impact(40f, Color.white, 0.8f, 0.85f);
                     // Every foe within 40 is smitten, whether or not a random strike hit them.
-                    foreach (Player foe in this.EnemiesWithin(40f))
+                    foreach (Player foe in EnemiesWithin(40f))
                     {
-                        Vector2 foePos = new Vector2(foe.transform.position.x, foe.transform.position.y);
+                        Vector2 foePos = foe.transform.position;
                         HeroNet.SendBeam(foePos + Vector2.up * 25f, foePos, Lightning, 1.8f);
-                        this.Smite(foe, 50f, 1.2f, Lightning);
+                        Smite(foe, 50f, 1.2f, Lightning);
                     }
                 });
             }

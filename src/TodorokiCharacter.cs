@@ -47,18 +47,18 @@ namespace AnimeCrossoverClash
             // the right.
             float side = dir.x >= 0f ? 1f : -1f;
             int next = 0;
-            this.Repeat(blocks, 0.06f, delegate
+            Repeat(blocks, 0.06f, delegate
             {
                 // Pre-increment makes the first wall index 1, so it stands at 1.5 + 1.3 = 2.8
                 // units out, and each later wall 1.3 further. Pos is read on each tick, so the row
                 // shifts if the hero moves.
                 int index = ++next;
-                Vector2 at = this.Ground(this.Pos + new Vector2(side * (1.5f + index * 1.3f), 2f));
+                Vector2 at = Ground(Pos + new Vector2(side * (1.5f + index * 1.3f), 2f));
                 // The sin² factor keeps heights between 0.6 and 1.0 of height. For index 2,
                 // sin(1.8) ≈ 0.974, squared ≈ 0.948, giving 0.6 + 0.38 ≈ 0.98.
-                this.IceWall(at, 1.3f, height * (0.6f + 0.4f * Mathf.Sin(index * 0.9f) * Mathf.Sin(index * 0.9f)), seconds);
+                IceWall(at, 1.3f, height * (0.6f + 0.4f * Mathf.Sin(index * 0.9f) * Mathf.Sin(index * 0.9f)), seconds);
             });
-            this.Impact(12f, Ice, 0.2f, 0f);
+            Impact(12f, Ice, 0.2f, 0f);
         }
 
         private void Flashfire(Vector2 at, float radius, float damage)
@@ -81,52 +81,51 @@ namespace AnimeCrossoverClash
 
         protected override void DefineKit()
         {
-            this.Ability(0, 15f, 1f, delegate (Vector2 dir)
+            Ability(0, 15f, 1f, delegate (Vector2 dir)
             {
-                this.Lunge(dir);
-                this.Volley(ProjectileKind.Ice, dir, 24f, 5);
+                Lunge(dir);
+                Volley(ProjectileKind.Ice, dir, 24f, 5);
             }
             );
-            this.Ability(1, 35f, 4f, delegate (Vector2 dir)
+            Ability(1, 35f, 4f, delegate (Vector2 dir)
             {
                 Shout("HEAVEN-PIERCING ICE WALL!");
-                this.Glacier(dir, 8, 5f, 5f);
+                Glacier(dir, 8, 5f, 5f);
             }
             );
-            this.Ability(2, 30f, 2.5f, delegate (Vector2 dir)
+            Ability(2, 30f, 2.5f, delegate (Vector2 dir)
             {
                 Shout("FLASHFIRE FIST!");
-                this.Lunge(dir);
-                this.Flashfire(this.Pos + dir * 2.5f * this.SizeScale, 3f, 26f);
-                HeroNet.SendBeam(this.Pos, this.Pos + dir * Reach(6f), Fire, 1.2f);
+                Lunge(dir);
+                Flashfire(Pos + dir * 2.5f * SizeScale, 3f, 26f);
+                HeroNet.SendBeam(Pos, Pos + dir * Reach(6f), Fire, 1.2f);
             }
             );
-            this.Ultimate(delegate (Vector2 dir)
+            Ultimate(delegate (Vector2 dir)
             {
                 Shout("HALF-COLD...");
-                this.Glacier(dir, 14, 9f, 4f);
+                Glacier(dir, 14, 9f, 4f);
                 // The 2.2 s stun outlasts the fire bursts, which come 1.1 to 1.5 s after the cast,
                 // so beam victims take Flashfire's double hit.
-                foreach (Player frozen in this.Beam(dir, 22f, 3f, 25f, 0f, Ice))
+                foreach (Player frozen in Beam(dir, 22f, 3f, 25f, 0f, Ice))
                 {
                     HeroNet.SendStun(frozen, 2.2f);
                     HeroNet.SendBurnFx(frozen, 2.2f, 2);
                 }
-                this.Impact(25f, Ice, 0.5f, 0.88f);
-                this.After(1f, delegate
+                Impact(25f, Ice, 0.5f, 0.88f);
+                After(1f, delegate
                 {
                     Shout("...HALF-HOT!");
-                    this.Impact(40f, Fire, 0.6f, 0f);
-                    this.Channel(1.2f, 24f, 2.5f, 6f, 26f, Fire);
+                    Impact(40f, Fire, 0.6f, 0f);
+                    Channel(1.2f, 24f, 2.5f, 6f, 26f, Fire);
                     for (int i = 1; i <= 5; i++)
                     {
                         // Points are fixed when scheduled, at Reach(4) to Reach(20) along the aim
                         // at that moment. They fire 0.1 to 0.5 s later.
-                        Vector2 burst = this.Pos + AimDir() * Reach(i * 4f);
-                        int k = i;
-                        this.After(k * 0.1f, delegate
+                        Vector2 burst = Pos + AimDir() * Reach(i * 4f);
+                        After(i * 0.1f, delegate
                         {
-                            this.Flashfire(burst, 3f, 22f);
+                            Flashfire(burst, 3f, 22f);
                         });
                     }
                 });
