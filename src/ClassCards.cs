@@ -74,7 +74,7 @@ namespace AnimeCrossoverClash
         protected override UnityEngine.GameObject GetCardArt() { return CardArt.Get("class_" + Class.ToString().ToLower() + "_cardart.png"); }
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
         protected override CardInfoStat[] GetStats() { return Lines; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 
     public class IronFistCard : ClassCard

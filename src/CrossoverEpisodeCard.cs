@@ -35,6 +35,6 @@ namespace AnimeCrossoverClash
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Rare; }
         protected override CardInfoStat[] GetStats() { return new[] { CardArt.Stat(true, "Assist partner", "another series"), CardArt.Stat(true, "Assist " + HeroConfig.AssistLabel, "their signature move"), CardArt.Stat(true, "Health", "+10%") }; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.ColdBlue; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 }

@@ -16,7 +16,7 @@ namespace AnimeCrossoverClash
         public override int BarrageHits => 20;
         public override float HitInterval => 0.045f;
         private static readonly Color Blood = new Color(0.80f, 0.05f, 0.10f);
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Denji",
             Anime = "Chainsaw Man",

@@ -11,7 +11,7 @@ namespace AnimeCrossoverClash
     {
         private static readonly Color Bolt = new Color(1f, 0.85f, 0.45f);
         private static readonly Color Crystal = new Color(0.70f, 0.95f, 1f);
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Eren",
             Anime = "Attack on Titan",

@@ -40,6 +40,6 @@ namespace AnimeCrossoverClash
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Common; }
         protected override CardInfoStat[] GetStats() { return new[] { CardArt.Stat(false, "Hero", "removed"), CardArt.Stat(true, "Health", CardArt.Percent(HealthBonus)), CardArt.Stat(true, "Damage", CardArt.Percent(DamageBonus)) }; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.TechWhite; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 }

@@ -84,7 +84,7 @@ namespace AnimeCrossoverClash
     /// <summary>Adult Gon — more power, a Scissors beam and a bigger Rock ult.</summary>
     public class AdultGonHero : GonHero
     {
-        public static readonly HeroInfo Data = new HeroInfo
+        public new static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Adult Gon", Anime = "Hunter x Hunter", Class = HeroClass.Brawler,
             Q = "Jajanken: Rock", E = "Paper x3", R = "Jajanken: Scissors", Ult = "This is all I have",

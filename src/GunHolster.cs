@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using HarmonyLib;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ namespace AnimeCrossoverClash
         Hero attacker;
         bool gunOut;
         float nextCheck;
-        readonly System.Collections.Generic.List<SpriteRenderer> hidden = new System.Collections.Generic.List<SpriteRenderer>();
+        readonly List<SpriteRenderer> hidden = new List<SpriteRenderer>();
 
         /// <summary>
         /// True only while the player has a fighter and the pistol is not out.

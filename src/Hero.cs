@@ -288,7 +288,7 @@ namespace AnimeCrossoverClash
         }
 
         /// <summary>Condition for a move: only usable when an enemy is within range.</summary>
-        protected System.Func<bool> EnemyWithin(float range) => () => NearestEnemy(range) != null;
+        protected Func<bool> EnemyWithin(float range) => () => NearestEnemy(range) != null;
 
         /// <summary>Heals every ally within reach, yourself included, by a flat amount.</summary>
         protected void HealAround(float range, float amount)
@@ -475,7 +475,7 @@ namespace AnimeCrossoverClash
         protected void Fly(float seconds) => SpectacleNet.SendFlight(player, seconds);
 
         /// <summary>A bigger, tinted copy of this hero shown around them.</summary>
-        protected void Avatar(float scale, UnityEngine.Color tint, float seconds)
+        protected void Avatar(float scale, Color tint, float seconds)
             => SpectacleNet.SendAvatar(player, Look.Key, scale, tint, seconds);
 
         /// <summary>A telegraphed hit: the mark shows first, the damage lands after the delay.</summary>
@@ -831,14 +831,14 @@ namespace AnimeCrossoverClash
                 Ki += ChargeRate * HeroStats.KiRegenMult(player) * dt;
                 chargeHeld += dt;
 
-                HeroRegistry.Entry formball = NextForm;
+                HeroRegistry.Entry form = NextForm;
                 // Transforming needs a next form, a full gauge and 1.2 s of unbroken holding.
                 // chargeHeld resets whenever the button is released or a stun interrupts.
-                if (formball != null && Ult >= UltMax && chargeHeld >= HoldToTransform)
+                if (form != null && Ult >= UltMax && chargeHeld >= HoldToTransform)
                 {
                     chargeHeld = 0f;
                     Ult = 0f;
-                    HeroNet.SendTransform(player, Title, formball.Title, HeroConfig.FormSeconds);
+                    HeroNet.SendTransform(player, Title, form.Title, HeroConfig.FormSeconds);
                     return;
                 }
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnboundLib.Cards;
@@ -91,13 +92,13 @@ namespace AnimeCrossoverClash
 
         public override string GetModName()
         {
-            return "Anime Crossover Clash";
+            return Plugin.ModName;
         }
 
         protected override CardInfoStat[] GetStats()
         {
             HeroInfo info = Info;
-            System.Collections.Generic.List<CardInfoStat> stats = new System.Collections.Generic.List<CardInfoStat>();
+            List<CardInfoStat> stats = new List<CardInfoStat>();
             if (info.Health != 1f) { stats.Add(CardArt.Stat(info.Health > 1f, "Health", CardArt.Percent(info.Health))); }
             if (info.Damage != 1f) { stats.Add(CardArt.Stat(info.Damage > 1f, "Damage", CardArt.Percent(info.Damage))); }
             if (info.Speed != 1f) { stats.Add(CardArt.Stat(info.Speed > 1f, "Movement speed", CardArt.Percent(info.Speed))); }

@@ -43,8 +43,8 @@ namespace AnimeCrossoverClash
                 Shout("FIRST FORM: UNKNOWING FIRE!");
                 // Captured before Dash moves the hero, so the trail starts where the charge began.
                 Vector2 start = Pos;
-                List<Player> rider = Dash(dir, 9f, 24f, 1f, 18f);
-                foreach (Player p in rider) Burn.Apply(player, p, 6f * DamageStat, 2f, 0);
+                List<Player> hit = Dash(dir, 9f, 24f, 1f, 18f);
+                foreach (Player p in hit) Burn.Apply(player, p, 6f * DamageStat, 2f, 0);
                 Trail(start, start + dir * Reach(9f), 8f, 2f, Fire);
             });
             // 3rd form: a rising slash that launches the target.
@@ -79,8 +79,8 @@ namespace AnimeCrossoverClash
                 After(0.35f, delegate
                 {
                     Vector2 start = Pos;
-                    List<Player> rider = Dash(AimDir(), 18f, 60f, 2f, 40f);
-                    foreach (Player p in rider) Burn.Apply(player, p, 12f * DamageStat, 4f, 0);
+                    List<Player> hit = Dash(AimDir(), 18f, 60f, 2f, 40f);
+                    foreach (Player p in hit) Burn.Apply(player, p, 12f * DamageStat, 4f, 0);
                     Trail(start, start + AimDir() * Reach(18f), 14f, 4f, Fire);
                     HeroNet.SendBeam(start, start + AimDir() * Reach(18f), Fire, 2.2f);
                     After(0.10f, delegate
@@ -223,7 +223,7 @@ namespace AnimeCrossoverClash
 
     public class SuperSaiyanGokuHero : GokuHero
     {
-        public static readonly HeroInfo Data = new HeroInfo
+        public new static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Super Saiyan Goku", Anime = "Dragon Ball", Class = HeroClass.Brawler,
             Q = "Super Kamehameha", E = "Instant Kamehameha", R = "Meteor Smash", Ult = "Dragon Fist",
@@ -280,10 +280,10 @@ namespace AnimeCrossoverClash
             {
                 Shout("DRAGON FIST!");
                 Vector2 start = Pos;
-                List<Player> rider = Dash(dir, 16f, 40f, 1.6f, 0f);
+                List<Player> hit = Dash(dir, 16f, 40f, 1.6f, 0f);
                 HeroNet.SendZigzag(start, start + dir * Reach(16f), Look.Glow, 2.5f);
                 Impact(30f, 0.5f, 0.85f);
-                foreach (Player p in rider)
+                foreach (Player p in hit)
                 {
                     HeroNet.SendPush(p, Vector2.up * 30f, 0.25f);
                     // The position is captured when the player is launched, so each blast lands 3
@@ -301,7 +301,7 @@ namespace AnimeCrossoverClash
     /// <summary>Ultra Instinct: unconscious, autonomous, and very dangerous to crowd.</summary>
     public class UltraInstinctGokuHero : GokuHero
     {
-        public static readonly HeroInfo Data = new HeroInfo
+        public new static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Ultra Instinct Goku", Anime = "Dragon Ball", Class = HeroClass.Brawler,
             Q = "Silver Kamehameha", E = "Silver Rush", R = "Autonomous Counter", Ult = "Silver Dragon Flash",
@@ -393,7 +393,7 @@ namespace AnimeCrossoverClash
             // Silver Dragon Flash: a localized trance, everything near gets a slice
             Ultimate(delegate (Vector2 dir)
             {
-                Impact(20f, UnityEngine.Color.white, 0.6f, 0.85f);
+                Impact(20f, Color.white, 0.6f, 0.85f);
                 Resist(0f, 2.2f);
                 List<Player> targets = EnemiesByDistance(60f);
                 // There are at least 4 hits. Example: 3 targets gives 12 hits.
@@ -402,7 +402,7 @@ namespace AnimeCrossoverClash
                 // 0.2 s. For 12 hits that is 1.64 s, so the finisher lands after the rush.
                 After(Mathf.Max(4, targets.Count * 4) * 0.12f + 0.2f, delegate
                 {
-                    Impact(35f, UnityEngine.Color.white, 0.7f, 0f);
+                    Impact(35f, Color.white, 0.7f, 0f);
                     // Enemies are queried again here, so anyone who entered range during the rush
                     // is struck too.
                     foreach (Player p in EnemiesWithin(60f))
@@ -518,8 +518,8 @@ namespace AnimeCrossoverClash
         // The "*SNAP*": a burning blast at the spot that also fills the ultimate gauge a little.
         private void Snap(Vector2 at, float radius, float damage)
         {
-            HeroNet.SendShout(Pos + Vector2.up * 2f, "*SNAP*", UnityEngine.Color.white, 6f);
-            HeroNet.SendLine(Pos, at, new UnityEngine.Color(1f, 0.9f, 0.6f), 0.08f, 0.2f);
+            HeroNet.SendShout(Pos + Vector2.up * 2f, "*SNAP*", Color.white, 6f);
+            HeroNet.SendLine(Pos, at, new Color(1f, 0.9f, 0.6f), 0.08f, 0.2f);
             Flame(at, radius, damage, 6f);
             AddUlt(3f);
         }
@@ -563,7 +563,7 @@ namespace AnimeCrossoverClash
             Ultimate(delegate (Vector2 dir)
             {
                 Shout("FLAME ALCHEMY: INFERNO.");
-                SpectacleNet.SendOverlay(new UnityEngine.Color(0.6f, 0.15f, 0f, 0.35f), 2.0f);
+                SpectacleNet.SendOverlay(new Color(0.6f, 0.15f, 0f, 0.35f), 2.0f);
                 List<Player> targets = EnemiesByDistance(60f);
                 // Each burst draws a line from the previous one, starting from the hero.
                 Vector2 last = Pos;

@@ -11,7 +11,7 @@ namespace AnimeCrossoverClash
 	{
 		public static Player FindPlayer(int id)
 		{
-			if (!(PlayerManager.instance != null)) { return null; }
+			if (PlayerManager.instance == null) { return null; }
 			return PlayerManager.instance.players.Find(p => p.playerID == id);
 		}
 
@@ -420,8 +420,8 @@ namespace AnimeCrossoverClash
 				var nop = hit.GetComponentInParent<NetworkPhysicsObject>();
 				if (nop == null || done.Contains(nop)) { continue; }
 				Vector2 closest = hit.bounds.ClosestPoint(origin);
-				var toHits = closest - origin;
-				if (toHits.magnitude > 0.8f && Vector2.Angle(dir, toHits) > arc) { continue; }
+				var off = closest - origin;
+				if (off.magnitude > 0.8f && Vector2.Angle(dir, off) > arc) { continue; }
 				done.Add(nop);
 				nop.BulletPush(dir * force, nop.transform.InverseTransformPoint(closest),
 					owner != null ? owner.data : null);

@@ -356,12 +356,12 @@ namespace AnimeCrossoverClash
             Player best = null;
             // Only enemies strictly closer than homeRange are chased. Players already struck are
             // skipped, so a piercing seeker moves on to the next.
-            float bd = homeRange;
+            float bestDist = homeRange;
             foreach (Player p in PlayerManager.instance.players)
             {
                 if (p.teamID == owner.teamID || p.data.dead || struck.Contains(p)) continue;
                 float d = Vector2.Distance(transform.position, p.transform.position);
-                if (d < bd) { bd = d; best = p; }
+                if (d < bestDist) { bestDist = d; best = p; }
             }
             if (best == null) return;
             // want keeps the current speed; homing turns the shot but never speeds it up.

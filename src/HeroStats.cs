@@ -22,9 +22,9 @@ namespace AnimeCrossoverClash
         /// <summary>
         /// Capped at three copies: five Training Arcs count as 3, giving MaxKi 190.
         /// </summary>
-        private static int Training(Player p) { return Mathf.Min(Count(p, "Training Arc"), 3); }
+        private static int Training(Player p) { return Mathf.Min(Count(p, "Training Arc"), TrainingArcCard.MaxCopies); }
 
-        public static float MaxKi(Player p) { return 100f + 30f * Training(p); }
+        public static float MaxKi(Player p) { return 100f + TrainingArcCard.KiPerCopy * Training(p); }
 
         public static float KiRegenMult(Player p)
         {
@@ -60,7 +60,7 @@ namespace AnimeCrossoverClash
         {
             // E.g. three Training Arcs, a teammate near and Rival against the last attacker: 1.15
             // x 1.25 x 1.3, about 1.87, before Empowered, config and passive.
-            float mult = Empowered.Multiplier(p) * HeroConfig.DamageMult * (1f + 0.05f * Training(p));
+            float mult = Empowered.Multiplier(p) * HeroConfig.DamageMult * (1f + TrainingArcCard.DamagePerCopy * Training(p));
             if (FriendNear(p)) mult *= 1.25f;
             if (target != null && p.data.lastSourceOfDamage == target && Hero.HasCard(p, "Rival")) mult *= 1.3f;
             var main = Hero.Main(p);

@@ -91,8 +91,8 @@ namespace AnimeCrossoverClash
 
             var title = Text(band, line, 86, Color.Lerp(color, Color.white, 0.35f), new Vector2(140, 22), new Vector2(1500, 120));
             title.fontStyle = FontStyles.Bold | FontStyles.Italic;
-            var s2 = Text(band, sub, 30, new Color(0.9f, 0.9f, 0.95f), new Vector2(140, -68), new Vector2(1500, 44));
-            s2.fontStyle = FontStyles.Italic;
+            var subtitle = Text(band, sub, 30, new Color(0.9f, 0.9f, 0.95f), new Vector2(140, -68), new Vector2(1500, 44));
+            subtitle.fontStyle = FontStyles.Italic;
             // Auto-size down (never up) so long names still fit.
             title.enableAutoSizing = true;
             // The title shrinks from 86 down to 40 at most, and is never enlarged past its set
@@ -405,7 +405,7 @@ namespace AnimeCrossoverClash
             // Move chips: three moves and, with an assist, a fourth - each with its cooldown.
             bool hasAssist = Hero.AssistOf(h.Owner) != null;
             // Three move chips, plus a fourth only while an assist exists at build time.
-            pn.chips = new Chip[hasAssist ? 4 : 3];
+            pn.chips = new Chip[hasAssist ? Hero.Slots + 1 : Hero.Slots];
             for (int i = 0; i < pn.chips.Length; i++)
             {
                 var c = new Chip();
@@ -421,11 +421,11 @@ namespace AnimeCrossoverClash
                 // retreats to the right.
                 c.cooldown.fillOrigin = (int)Image.OriginHorizontal.Right;
                 // The fourth chip shows the assist key; its name comes from the assist hero.
-                string keyLabel = i < 3 ? HeroConfig.KeyLabel(i) : HeroConfig.AssistLabel;
+                string keyLabel = i < Hero.Slots ? HeroConfig.KeyLabel(i) : HeroConfig.AssistLabel;
                 c.key = Text(cRt, keyLabel, 22, Color.white, Vector2.zero, new Vector2(4, 30), new Vector2(30, 26), TextAlignmentOptions.Left);
                 c.key.fontStyle = FontStyles.Bold;
-                string what = i < 3 ? h.MoveName(i) : Hero.AssistOf(h.Owner).Title;
-                c.name = Text(cRt, what, 13, new Color(0.92f, 0.92f, 0.96f), Vector2.zero, new Vector2(4, 4), new Vector2(98, 26), TextAlignmentOptions.BottomLeft);
+                string moveName = i < Hero.Slots ? h.MoveName(i) : Hero.AssistOf(h.Owner).Title;
+                c.name = Text(cRt, moveName, 13, new Color(0.92f, 0.92f, 0.96f), Vector2.zero, new Vector2(4, 4), new Vector2(98, 26), TextAlignmentOptions.BottomLeft);
                 c.name.enableWordWrapping = true;
                 c.name.overflowMode = TextOverflowModes.Ellipsis;
                 c.cost = Text(cRt, "", 13, KiColor, Vector2.zero, new Vector2(34, 34), new Vector2(68, 20), TextAlignmentOptions.Right);
@@ -459,11 +459,11 @@ namespace AnimeCrossoverClash
             else
             {
                 // The ultimate meter is read as a percentage; 100 or more counts as ready.
-                bool ready = h.Ult >= 100f;
+                bool ready = h.Ult >= Hero.UltMax;
                 // Blinks white for 0.25 s in every 0.5 s once the meter is full.
                 bool flash = ready && (Mathf.Repeat(Time.unscaledTime, 0.5f) < 0.25f);
                 pn.ult.color = flash ? Color.white : UltColor;
-                pn.ult.fillAmount = Mathf.Clamp01(h.Ult / 100f);
+                pn.ult.fillAmount = Mathf.Clamp01(h.Ult / Hero.UltMax);
                 pn.ultText.color = UltColor;
                 if (!ready) pn.ultText.text = "ULT " + Mathf.FloorToInt(h.Ult) + "%";
                 else pn.ultText.text = h.NextForm != null

@@ -35,6 +35,6 @@ namespace AnimeCrossoverClash
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Common; }
         protected override CardInfoStat[] GetStats() { return new[] { CardArt.Stat(true, "Hero", "random"), CardArt.Stat(true, "Health", CardArt.Percent(HealthBonus)) }; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.FirepowerYellow; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 }

@@ -10,7 +10,7 @@ namespace AnimeCrossoverClash
 
     public class JinwooHero : Hero
     {
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Sung Jinwoo",
             Anime = Anime.SoloLeveling,

@@ -12,7 +12,7 @@ namespace AnimeCrossoverClash
         /// This field hides NarutoHero.Data; Info is overridden to return it, so this hero reports
         /// these stats.
         /// </summary>
-        public static readonly HeroInfo Data = new HeroInfo
+        public new static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Kurama Mode Naruto",
             Anime = "Naruto",

@@ -8,7 +8,7 @@ namespace AnimeCrossoverClash
     /// </summary>
     public class LeviHero : Hero
     {
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Levi",
             Anime = "Attack on Titan",

@@ -34,6 +34,6 @@ namespace AnimeCrossoverClash
         /// </summary>
         protected override CardInfoStat[] GetStats() { return new[] { CardArt.Stat(true, "Transformation", "unlocked"), CardArt.Stat(true, "Full gauge + hold " + HeroConfig.ChargeLabel, "transform"), CardArt.Stat(true, "Health", CardArt.Percent(HealthBonus)) }; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.EvilPurple; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 }

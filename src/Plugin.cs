@@ -148,7 +148,7 @@ namespace AnimeCrossoverClash
                     case "Rival":
                         return HeroRegistry.HasAnyHero(player);
                     // No more than 3 copies of Training Arc per player.
-                    case "Training Arc": return HeroRegistry.HasAnyHero(player) && HeroStats.Count(player, "Training Arc") < 3;
+                    case "Training Arc": return HeroRegistry.HasAnyHero(player) && HeroStats.Count(player, "Training Arc") < TrainingArcCard.MaxCopies;
                     case "Power of Friendship": return HeroRegistry.HasAnyHero(player) && HasTeammate(player);
                     default:
                         HeroClass? cls = ClassCards.ClassOf(card);

@@ -14,7 +14,7 @@ namespace AnimeCrossoverClash
     }
 
     /// <summary>
-    /// The effect passed to Zone; Tatsumaki uses Lift.
+    /// The effect passed to Zone; Bakugo's Howitzer uses Lift.
     /// </summary>
     public enum ZoneEffect { None, Slow, Pull, Lift, Stun }
 }

@@ -40,6 +40,6 @@ namespace AnimeCrossoverClash
         protected override CardInfo.Rarity GetRarity() { return CardInfo.Rarity.Uncommon; }
         protected override CardInfoStat[] GetStats() { return new[] { CardArt.Stat(true, "Hero", "swapped for another"), CardArt.Stat(true, "Health", CardArt.Percent(HealthBonus)) }; }
         protected override CardThemeColor.CardThemeColorType GetTheme() { return CardThemeColor.CardThemeColorType.NatureBrown; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 }

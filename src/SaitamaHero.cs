@@ -9,7 +9,7 @@ namespace AnimeCrossoverClash
 
     public class SaitamaHero : Hero
     {
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Saitama",
             Anime = Anime.OnePunchMan,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Photon.Pun;
 using UnboundLib;
 using UnboundLib.Networking;
@@ -340,8 +341,8 @@ namespace AnimeCrossoverClash
     /// <summary>A dome that swallows the area for its duration.</summary>
     public class Domain : MonoBehaviour
     {
-        public static readonly System.Collections.Generic.List<Domain> Active
-            = new System.Collections.Generic.List<Domain>();
+        public static readonly List<Domain> Active
+            = new List<Domain>();
 
         private Player owner;
         private DomainStyle style;

@@ -14,7 +14,7 @@ namespace AnimeCrossoverClash
     public class IchigoHero : Hero
     {
         protected static readonly Color Cero = new Color(0.85f, 0.10f, 0.15f);
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Ichigo",
             Anime = "Bleach",

@@ -13,7 +13,7 @@ namespace AnimeCrossoverClash
         private static readonly Color Fire = new Color(1f, 0.45f, 0.10f);
         private static readonly Color Water = new Color(0.35f, 0.65f, 1f);
 
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Tanjiro",
             Anime = "Demon Slayer",

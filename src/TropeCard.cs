@@ -39,7 +39,7 @@ namespace AnimeCrossoverClash
         /// </summary>
         protected override UnityEngine.GameObject GetCardArt() { return CardArt.Get(ArtKey + "_cardart.png"); }
         protected override CardInfoStat[] GetStats() { return Lines; }
-        public override string GetModName() { return "Anime Crossover Clash"; }
+        public override string GetModName() { return Plugin.ModName; }
     }
 
     // Survive a lethal hit once per round.
@@ -131,9 +131,9 @@ namespace AnimeCrossoverClash
     {
         public const string CardTitle = "Training Arc";
         /// <summary>
-        /// HeroStats repeats these as literals: Min(count, 3), 30 ki, 5% damage and 20% regen per
-        /// copy, so change both sides together. E.g. three copies: 190 max ki, regen x1.6, damage
-        /// x1.15; a fourth adds nothing.
+        /// HeroStats reads these; the 20% regen per copy is a literal there, and the card's lines
+        /// repeat all four, so change them together. E.g. three copies: 190 max ki, regen x1.6,
+        /// damage x1.15; a fourth adds nothing.
         /// </summary>
         public const int MaxCopies = 3;
         public const float KiPerCopy = 30f;

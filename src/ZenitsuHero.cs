@@ -10,7 +10,7 @@ namespace AnimeCrossoverClash
 
     public class ZenitsuHero : Hero
     {
-        public new static readonly HeroInfo Data = new HeroInfo
+        public static readonly HeroInfo Data = new HeroInfo
         {
             Title = "Zenitsu",
             Anime = "Demon Slayer",
