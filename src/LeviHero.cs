@@ -77,4 +77,9 @@ namespace AnimeCrossoverClash
             });
         }
     }
+
+    public class LeviCard : HeroCard<LeviHero>
+    {
+        protected override HeroInfo Info { get { return LeviHero.Data; } }
+    }
 }

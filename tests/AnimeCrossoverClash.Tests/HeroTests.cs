@@ -8,14 +8,14 @@ namespace AnimeCrossoverClash.Tests
     public class HeroTests : Play
     {
         [Theory]
-        // HeroDefense.cs
+        // DragonBall.cs, Mustang.cs and RengokuCard.cs
         [InlineData("Goku", "Q")]
         [InlineData("Goku>Super Saiyan Goku", "T")]
         [InlineData("Goku>Super Saiyan Goku>Ultra Instinct Goku", "T")]
         [InlineData("Vegeta", "T")]
         [InlineData("Roy Mustang", "T")]
         [InlineData("Rengoku", "T")]
-        // StarterCore.cs, Gear5LuffyHero.cs, KuramaNarutoHero.cs and the character files
+        // Ichigo.cs, Gear5LuffyHero.cs, KuramaNarutoHero.cs and the character files
         [InlineData("Ichigo", "T")]
         [InlineData("Ichigo>Bankai Ichigo", "T")]
         [InlineData("Naruto", "T")]

@@ -392,9 +392,4 @@ namespace AnimeCrossoverClash
             return ice;
         }
     }
-
-    public class LeviCard : HeroCard<LeviHero>
-    {
-        protected override HeroInfo Info { get { return LeviHero.Data; } }
-    }
 }
