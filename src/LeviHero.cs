@@ -46,7 +46,7 @@ namespace AnimeCrossoverClash
                 Lunge(d);
                 // Each of the three spears gets its own random spread of up to 8 degrees either
                 // side of the current aim.
-                Repeat(3, 0.15f, () => Volley(ProjectileKind.ThunderSpear, (Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-8f, 8f)) * AimDir())));
+                Repeat(3, 0.15f, () => Volley(ProjectileKind.ThunderSpear, Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-8f, 8f)) * AimDir()));
             });
 
             Ability(2, 20f, 1.50f, d =>

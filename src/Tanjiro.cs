@@ -33,7 +33,7 @@ namespace AnimeCrossoverClash
             foreach (Player foe in hit)
             {
                 if (foe.data.isStunned){
-                    damage = damage * 1.5f;
+                    damage *= 1.5f;
                     return;
                 }
             }
@@ -64,7 +64,7 @@ namespace AnimeCrossoverClash
                 Shout("TENTH FORM: CONSTANT FLUX!");   //rapid water blades in one direction
                 // Six blades, each with its own random spread of up to 10 degrees off the current
                 // aim.
-                Repeat(6, 0.12f, () => Volley(ProjectileKind.Water, (Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-10f, 10f)) * AimDir())));
+                Repeat(6, 0.12f, () => Volley(ProjectileKind.Water, Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-10f, 10f)) * AimDir()));
             });
             
             Ultimate(d =>
